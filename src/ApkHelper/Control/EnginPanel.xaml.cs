@@ -1,0 +1,71 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Interop;
+using System.Windows.Media.Animation;
+using System;
+using System.Security.AccessControl;
+using System.Windows.Automation;
+using System.Windows.Automation.Peers;
+using System.Web.Script.Serialization;
+using System.Web;
+using ICSharpCode.AvalonEdit;
+using ICSharpCode.AvalonEdit.Rendering;
+using System.Windows.Controls.Primitives;
+using System.Dynamic;
+
+namespace ApkHelper.Control
+{
+    /// <summary>
+    /// EnginPanel.xaml 的交互逻辑
+    /// </summary>
+    public partial class EnginPanel : UserControl
+    {
+        public EnginPanel()
+        {
+            InitializeComponent();
+        }
+         
+        private void UserControl_Initialized(object sender, EventArgs e)
+        {
+        }
+
+         
+
+        private void cbApktool_Checked(object sender, RoutedEventArgs e)
+        {
+
+            if (apkTool24Radio == null || apkTool25Radio == null || apkTool23Radio == null) return;
+
+            if (apkTool23Radio.IsChecked.Value == true)
+            {
+                Common.ApkTool = "apktool_2.3.4.jar";
+            }
+
+            if (apkTool24Radio.IsChecked.Value == true)
+            {
+                Common.ApkTool = "apktool_2.4.1.jar";
+            }
+
+            if (apkTool25Radio.IsChecked.Value == true)
+            {
+                Common.ApkTool = "apktool_2.5.0.jar";
+            }
+
+            if (apkTool26Radio.IsChecked.Value == true)
+            {
+                Common.ApkTool = "apktool_2.6.0.jar";
+            }
+
+            if (apkTool261Radio.IsChecked.Value == true)
+            {
+                Common.ApkTool = "apktool_2.6.1.jar";
+            }
+
+            Common.SaveGlobalValue("ApkTool", Common.ApkTool);
+        }
+
+        private void btnTry_Click(object sender, RoutedEventArgs e)
+        {
+        }
+    }
+}

@@ -28,14 +28,6 @@ public partial class Common
             string hexB = string.Format("{00:X2}", ((int)utfBytes[byteIndex]));
             if (hexB.Length > 2)
             {
-                if (hexB.Length == 3)
-                {
-                    hexB = "00" + hexB;
-                }
-                if (hexB.Length == 4)
-                {
-                    hexB = "0" + hexB;
-                }
                 buffer.Append("\\u" + PadHexToFourChars(hexB));
             }
             else if (((int)utfBytes[byteIndex]) < ((int)0xa0))

@@ -1,0 +1,31 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ApkHelper
+{
+    /// <summary>
+    /// The main window: one tab per screen. Each part of the program adds its tabs here and its
+    /// members in a MainWindow.*.cs file beside this one.
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        public static MainWindow mainWindow;
+
+        /// <summary>The x:Name of the tab shown now.</summary>
+        public static string curPanel = "";
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            mainWindow = this;
+        }
+
+        private void tabMain_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.Source == tabMain && tabMain.SelectedItem is TabItem tab)
+            {
+                curPanel = tab.Name;
+            }
+        }
+    }
+}

@@ -215,7 +215,7 @@ namespace ApkHelper.Control {
                 xmldoc.LoadXml(ret);
                 XmlElement xmlRoot = xmldoc.DocumentElement;
                 strLoginInfo = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + xmlRoot.SelectSingleNode("Userinfo").OuterXml;
-                Common.SetConfig("LoginInfo", Common.Encode(strLoginInfo));
+                Common.SetConfig("LoginInfo", Common.Encode(strLoginInfo + "||" + HelperMethods.getSerial()));
                 Common.setLogoinInfo(strLoginInfo);
             }
 

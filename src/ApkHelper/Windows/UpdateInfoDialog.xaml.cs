@@ -147,8 +147,8 @@ namespace ApkHelper.Windows
             if (Common.loginUser == null || _SynContext == null) { return; }
             this.dataSubmitPanel.DataSubmitFinished += new Control.DataSubmitPanel.DataSubmitFinishedHandle(dataSubmitPannel_DataSubmitFinished);
 
-            this.userNameLabel.Text = Common.loginUser.userName;
-            this.nicknameTextBox.Text = Common.loginUser.nickName;
+            this.userNameLabel.Text = Common.loginUser.UserName;
+            this.nicknameTextBox.Text = Common.loginUser.NickName;
             this.emailTextBox.Text = Common.loginUser.Email;
             
         }

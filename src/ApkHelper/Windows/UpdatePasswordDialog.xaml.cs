@@ -158,7 +158,7 @@ namespace ApkHelper.Windows
             _SynContext = SynchronizationContext.Current;
             this.dataSubmitPanel.DataSubmitFinished += new Control.DataSubmitPanel.DataSubmitFinishedHandle(dataSubmitPannel_DataSubmitFinished);
 
-            this.userNameLabel.Text = Common.loginUser.userName;
+            this.userNameLabel.Text = Common.loginUser.UserName;
 
         }
     }

@@ -34,8 +34,13 @@ public partial class Common
         XmlDocument doc = new XmlDocument();
         doc.XmlResolver = null;
         doc.LoadXml(loginXml);
+        XmlNode info = doc.SelectSingleNode("//Userinfo");
+        if (info == null)
+        {
+            return; // a reply without the user's data (a password change) keeps the user
+        }
         UserInfo user = new UserInfo();
-        foreach (XmlNode field in doc.SelectSingleNode("//Userinfo").ChildNodes)
+        foreach (XmlNode field in info.ChildNodes)
         {
             PropertyInfo p = typeof(UserInfo).GetProperty(field.Name);
             if (p != null && field.InnerText != "")
@@ -59,7 +64,7 @@ public partial class Common
             return false;
         }
         setLogoinInfo(text.Substring(0, at));
-        return true;
+        return isLogin();
     }
 
     public static void logout()

@@ -36,12 +36,13 @@ namespace ApkHelper
         public void refreshLoginRegion()
         {
             home.refreshLoginStatus();
+            Title = Common.isLogin() ? "ApkHelper - " + Common.loginUser.NickName : "ApkHelper";
         }
 
         public void sayHello()
         {
-            Title = Common.isLogin() ? "ApkHelper - 您好，" + Common.loginUser.NickName : "ApkHelper";
             refreshLoginRegion();
+            Title = "ApkHelper - 您好，" + Common.loginUser.NickName;
         }
     }
 }

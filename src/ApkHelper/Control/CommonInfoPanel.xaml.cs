@@ -164,6 +164,31 @@ namespace ApkHelper.Control
         }
 
         /// <summary>
+        /// 更换图标: the chosen PNG is written over the icon of Config.ini and its density copies.
+        /// </summary>
+        private void btnReplaceAppIcon_Click(object sender, RoutedEventArgs e)
+        {
+            if (!FormValidator.Validate())
+                return;
+
+            string icon = IniFile.GetIniString(SelectApkPanel.iniFile, "Icon", "");
+            if (icon == "")
+            {
+                ApkHelper.Notification.Show("未找到应用程序图标");
+                return;
+            }
+            Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
+            dlg.Filter = "PNG图片|*.png";
+            if (dlg.ShowDialog() != true)
+                return;
+
+            Common.ReplaceAppIcon(SelectApkPanel.apkSourcePath, icon, dlg.FileName);
+            this.ImageAppIcon.Source = FileHelper.GetImageSource(SelectApkPanel.apkSourcePath + icon);
+            ApkHelper.Notification.Show("应用程序图标更换成功");
+            Common.isDirty = true;
+        }
+
+        /// <summary>
         /// 编辑版本信息配置文件
         /// </summary>
         private void btnEditVersion_Click(object sender, RoutedEventArgs e)

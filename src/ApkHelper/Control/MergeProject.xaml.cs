@@ -107,7 +107,7 @@ namespace ApkHelper.Control
                     {
                         var curr = files[i];
 
-                        string processFilePath = SelectApkPanel.apkSourcePath + curr.ToString().Replace(targetPath, "");
+                        string processFilePath = SelectApkPanel.apkSourcePath + curr.FullName.Replace(targetPath, "");
                         if (!new FileInfo(processFilePath).Directory.Exists)
                         {
                             new FileInfo(processFilePath).Directory.Create();
@@ -116,12 +116,12 @@ namespace ApkHelper.Control
                         {
                             if (isCoverFile)
                             {
-                                File.Copy(curr.ToString(), processFilePath, true); 
+                                File.Copy(curr.FullName, processFilePath, true); 
                             }
                         }
                         else
                         {
-                            File.Copy(curr.ToString(), processFilePath);
+                            File.Copy(curr.FullName, processFilePath);
                         }
                     }
 
@@ -140,7 +140,7 @@ namespace ApkHelper.Control
                     {
                         var curr = files[i];
 
-                        string processFilePath = SelectApkPanel.apkSourcePath + curr.ToString().Replace(targetPath, "");
+                        string processFilePath = SelectApkPanel.apkSourcePath + curr.FullName.Replace(targetPath, "");
                         if (!new FileInfo(processFilePath).Directory.Exists)
                         {
                             new FileInfo(processFilePath).Directory.Create();
@@ -149,12 +149,12 @@ namespace ApkHelper.Control
                         {
                             if (isCoverFile)
                             {
-                                File.Copy(curr.ToString(), processFilePath, true);
+                                File.Copy(curr.FullName, processFilePath, true);
                             }
                         }
                         else
                         {
-                            File.Copy(curr.ToString(), processFilePath);
+                            File.Copy(curr.FullName, processFilePath);
                         }
                     }
                     context.Send(CheckLogs, "Lib目录整合完毕.");
@@ -174,7 +174,7 @@ namespace ApkHelper.Control
                     {
                         var curr = files[i];
 
-                        string processFilePath = SelectApkPanel.apkSourcePath + curr.ToString().Replace(targetPath, "");
+                        string processFilePath = SelectApkPanel.apkSourcePath + curr.FullName.Replace(targetPath, "");
                         if (!new FileInfo(processFilePath).Directory.Exists)
                         {
                             new FileInfo(processFilePath).Directory.Create();
@@ -189,7 +189,7 @@ namespace ApkHelper.Control
                                     //获取待合并文件名
                                     var xmlDoc = new XmlDocument();
                                     xmlDoc.XmlResolver = null;
-                                    xmlDoc.Load(curr.ToString());
+                                    xmlDoc.Load(curr.FullName);
                                     var elementMerge = xmlDoc.DocumentElement;
                                     if (elementMerge == null)
                                     {
@@ -260,13 +260,13 @@ namespace ApkHelper.Control
                                 }
                             }else if (isCoverFile)
                             {
-                                File.Copy(curr.ToString(), processFilePath, true);
+                                File.Copy(curr.FullName, processFilePath, true);
                             }
                         }
                         else
                         {
                             //处理不存在的情况
-                            File.Copy(curr.ToString(), processFilePath);
+                            File.Copy(curr.FullName, processFilePath);
                         }
                     }
 
@@ -287,7 +287,7 @@ namespace ApkHelper.Control
                     bool isExists = false;
                     for (int j = 1; j <= 20; j += 2)
                     {
-                        if (File.Exists(SelectApkPanel.apkSourcePath + "smali" + (j == 1 ? "" : "_classes" + j) + "\\" + Common.GetSmaliPathStr(curr.ToString())))
+                        if (File.Exists(SelectApkPanel.apkSourcePath + "smali" + (j == 1 ? "" : "_classes" + j) + "\\" + Common.GetSmaliPathStr(curr.FullName)))
                         {
                             isExists = true;
                             break;
@@ -297,8 +297,8 @@ namespace ApkHelper.Control
                     if (!isExists)
                     {
                         //计算smali 所属目录  存在 则不修改目录 不存在则修改 目录 会重新计算目标 smali 的数量
-                        var idxCount = Common.GetDirCount(curr.ToString());
-                        string targeFile = SelectApkPanel.apkSourcePath + "smali_classes"  + (idxCount + i)   + "\\" + Common.GetSmaliPathStr(curr.ToString());
+                        var idxCount = Common.GetDirCount(curr.FullName);
+                        string targeFile = SelectApkPanel.apkSourcePath + "smali_classes"  + (idxCount + i)   + "\\" + Common.GetSmaliPathStr(curr.FullName);
                         if (!new FileInfo(targeFile).Directory.Exists)
                         {
                             new FileInfo(targeFile).Directory.Create();
@@ -306,7 +306,7 @@ namespace ApkHelper.Control
                         }
 
                         //打开文件 使用Foreach 替换文件内容 
-                        var fileContent = File.ReadAllText(curr.ToString());
+                        var fileContent = File.ReadAllText(curr.FullName);
                         foreach (var id in hashSmaliIds.Keys)
                         {
                             fileContent = fileContent.Replace((string)id, Convert.ToString(hashSmaliIds[id]));

@@ -120,6 +120,10 @@ public partial class Common
         if (keepCode)
             return;
 
+        // After a multi-open rename the code still carries the manifest's package, so that is the one renamed.
+        XmlDocument manifest = LoadManifest(projectDir);
+        if (manifest != null && manifest.DocumentElement.GetAttribute("package") != "")
+            oldPackageName = manifest.DocumentElement.GetAttribute("package");
         string oldPath = oldPackageName.Replace('.', '/'), newPath = newPackageName.Replace('.', '/');
         foreach (string smaliDir in Directory.GetDirectories(projectDir, "smali*"))
         {

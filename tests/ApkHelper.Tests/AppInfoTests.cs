@@ -68,6 +68,11 @@ namespace ApkHelper.Tests
             Assert.Equal(Manifest, Read(dir, "AndroidManifest.xml"));
             Assert.True(File.Exists(Path.Combine(dir, "smali/com/old/app/Splash.smali")));
             Assert.Equal("version: 2.6.0\npackageInfo:\n  renameManifestPackage: com.new.app\n  forcedPackageId: '127'\n", Read(dir, "apktool.yml"));
+
+            // A full rename afterwards starts from the package the manifest and code still carry.
+            Common.RenamePackage(dir, "com.new.app", "com.third", false);
+            Assert.Equal(".class public Lcom/third/Splash;", Read(dir, "smali/com/third/Splash.smali"));
+            Assert.Contains("renameManifestPackage: null", Read(dir, "apktool.yml"));
         }
 
         [Fact]

@@ -64,6 +64,17 @@ namespace ApkHelper.Control
             Common.SaveGlobalValue("ApkTool", Common.ApkTool);
         }
 
+        /// <summary>Restores the saved engine each time the panel is shown.</summary>
+        private void UserControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!IsVisible) return;
+            Common.ApkTool = Common.GetConfig("ApkTool", Common.ApkTool);
+            foreach (RadioButton radio in new[] { apkTool23Radio, apkTool24Radio, apkTool25Radio, apkTool26Radio, apkTool261Radio })
+            {
+                radio.IsChecked = Common.ApkTool == radio.Content.ToString().Replace(' ', '_') + ".jar";
+            }
+        }
+
         private void btnTry_Click(object sender, RoutedEventArgs e)
         {
         }

@@ -307,7 +307,7 @@ namespace ApkHelper.Control
             PackageInfo handleFile = new PackageInfo(this.rajFilePath, 0);
             for (int i = 0; i < this.totalNumber; i = i + 1)
             {
-                ApkHelper.Common.SuspendThread();
+                Common.SuspendThread();
                 curPackageNumber = i + 1;
                 this._syncContext.Post(addMessageToTextBox, "ShowPos");
                 if (this.isPackaging == false)
@@ -347,7 +347,7 @@ namespace ApkHelper.Control
                         this._syncContext.Post(addMessageToTextBox, "打包成功...");
                         foreach (string temp in Directory.GetFiles(distDir, "*.apk", System.IO.SearchOption.TopDirectoryOnly))
                         {
-                            ApkHelper.Common.SuspendThread();
+                            Common.SuspendThread();
                             curFilePath = temp;
                             break;
                         }
@@ -482,6 +482,50 @@ namespace ApkHelper.Control
             sfe.init(this.chanelFileBox.Text, "");
             sfe.SelectedItemChanged += sfe_SelectedItemChanged;
             sfe.ShowDialog();
+        }
+
+        /// <summary>
+        /// 选择渠道号所在的文件：它的原文存为template.dat，每个渠道都从它写出
+        /// </summary>
+        private void btnGetChanelFile_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.rajFilePath.Equals(""))
+            {
+                Common.ShowMsg("请先打开安装包或项目");
+                return;
+            }
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { InitialDirectory = Path.GetFullPath(this.rajFilePath), Filter = "所有文件|*.*" };
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+            this.chanelFileBox.Text = dialog.FileName;
+            this.channelKeyBox.Text = Common.GetApkChannelKey(dialog.FileName);
+            Common.parseAndroidManifestNew(dialog.FileName, Path.Combine(this.rajFilePath, "template.dat"));
+            Common.WriteValueToIni(iniFilePath, "BatchPackageChanelFile", this.chanelFileBox.Text);
+            Common.WriteValueToIni(iniFilePath, "BatchPackageChannelKey", this.channelKeyBox.Text);
+        }
+
+        /// <summary>
+        /// 从文件读取渠道号（以逗号分隔）
+        /// </summary>
+        private void btnSelectChannerFromFile_Click(object sender, RoutedEventArgs e)
+        {
+            if (this.rajFilePath.Equals(""))
+            {
+                Common.ShowMsg("请先打开安装包或项目");
+                return;
+            }
+            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog { Filter = "渠道文件|*.txt|所有文件|*.*" };
+            if (dialog.ShowDialog() != true)
+            {
+                return;
+            }
+            this.channelFromFileDirBox.Text = dialog.FileName;
+            this.channelInfoBox.Text = File.ReadAllText(dialog.FileName);
+            Common.WriteValueToIni(iniFilePath, "ChannerFromFileDir", this.channelFromFileDirBox.Text);
+            Common.WriteValueToIni(iniFilePath, "BatchPackageChanelInfo", this.channelInfoBox.Text);
+            Common.WriteValueToIni(iniFilePath, "BatchPackageChanelType", "File");
         }
 
         void sfe_SelectedItemChanged(object sender, EventArgs e)

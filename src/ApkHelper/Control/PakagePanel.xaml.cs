@@ -922,7 +922,7 @@ namespace ApkHelper.Control
 
         private void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
         {
-            InstallApk();
+            RunApk(SelectApkPanel.apkCompileApkPath);
         }
 
         private void btnInstallToSimulator_Click(object sender, RoutedEventArgs e)

@@ -47,6 +47,10 @@ namespace ApkHelper
             RunToolJob("反编译 " + apkPath, (ctx, status, onData) =>
             {
                 FileExecuteHelper.UnpackApk(ctx, status, apkPath, dir, onData);
+                if (!File.Exists(dir + "apktool.yml"))
+                {
+                    throw new InvalidOperationException("反编译失败，请检查日志");
+                }
                 string ini = dir + "Config.ini";
                 string packageName = FileExecuteHelper.GetApkPackageFromFile(apkPath);
                 Common.WriteValueToIni(ini, "MainActivity", FileExecuteHelper.getMainActivityName(apkPath, dir));

@@ -36,7 +36,7 @@ public static class PackageHelper
 
     private static string LockFile(string projectDir)
     {
-        return Path.Combine(projectDir, "build.lock");
+        return projectDir + "build.lock";
     }
 
     /// <summary>apktool b of the project into its dist folder, with the given jar under toolsDir.</summary>

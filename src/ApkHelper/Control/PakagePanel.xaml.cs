@@ -161,6 +161,7 @@ namespace ApkHelper.Control
             string ymlPath = SelectApkPanel.apkSourcePath + "apktool.yml";
             if (!File.Exists(ymlPath))
             {
+                MainWindow.mainWindow.SetLoading(false);
                 return false;
             }
 

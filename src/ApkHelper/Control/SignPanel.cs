@@ -7,8 +7,8 @@ using Microsoft.Win32;
 namespace ApkHelper.Control
 {
     /// <summary>
-    /// The keystore a project is signed with, kept in the project's Config.ini (the defaults come
-    /// from the settings). A missing keystore is made with keytool.
+    /// The keystore a project is signed with, kept in the project's Config.ini (the defaults, and the
+    /// signing of Home's sign button before a project is shown, come from the settings). A missing keystore is made with keytool.
     /// </summary>
     public class SignPanel : UserControl
     {
@@ -45,6 +45,10 @@ namespace ApkHelper.Control
             panel.Children.Add(v1Check);
             panel.Children.Add(v2Check);
             Content = panel;
+            keyStoreBox.Text = Common.Setting("keystore", "tools\\debug.keystore");
+            storePassBox.Password = Common.Setting("keystorePass", "android");
+            aliasBox.Text = Common.Setting("keyAlias", "androiddebugkey");
+            keyPassBox.Password = Common.Setting("keyPass", "android");
         }
 
         public void Init(string iniPath, DataReceivedEventHandler onData)
@@ -57,10 +61,10 @@ namespace ApkHelper.Control
         {
             this.iniPath = iniPath;
             this.onData = onData;
-            keyStoreBox.Text = IniUtil.Read(iniPath, "KeyStore", Common.Setting("keystore", "tools\\debug.keystore"));
-            storePassBox.Password = IniUtil.Read(iniPath, "StorePass", Common.Setting("keystorePass", "android"));
-            aliasBox.Text = IniUtil.Read(iniPath, "KeyAlias", Common.Setting("keyAlias", "androiddebugkey"));
-            keyPassBox.Password = IniUtil.Read(iniPath, "KeyPass", Common.Setting("keyPass", "android"));
+            keyStoreBox.Text = IniUtil.Read(iniPath, "KeyStore", keyStoreBox.Text);
+            storePassBox.Password = IniUtil.Read(iniPath, "StorePass", storePassBox.Password);
+            aliasBox.Text = IniUtil.Read(iniPath, "KeyAlias", aliasBox.Text);
+            keyPassBox.Password = IniUtil.Read(iniPath, "KeyPass", keyPassBox.Password);
             v1Check.IsChecked = IniUtil.Read(iniPath, "UseV1Sign", "true") == "true";
             v2Check.IsChecked = IniUtil.Read(iniPath, "UseV2Sign", "true") == "true";
         }
@@ -91,6 +95,10 @@ namespace ApkHelper.Control
                     MsgPanel.Error("签名文件不存在，也无法创建：" + info.KeyStore);
                     return null;
                 }
+            }
+            if (iniPath == "")
+            {
+                return info;
             }
             IniUtil.Write(iniPath, "KeyStore", keyStoreBox.Text);
             IniUtil.Write(iniPath, "StorePass", info.StorePass);

@@ -161,6 +161,7 @@ namespace ApkHelper.Control
             string ymlPath = SelectApkPanel.apkSourcePath + "apktool.yml";
             if (!File.Exists(ymlPath))
             {
+                MainWindow.mainWindow.SetLoading(false);
                 return false;
             }
 
@@ -922,7 +923,7 @@ namespace ApkHelper.Control
 
         private void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
         {
-            InstallApk();
+            RunApk(SelectApkPanel.apkCompileApkPath);
         }
 
         private void btnInstallToSimulator_Click(object sender, RoutedEventArgs e)

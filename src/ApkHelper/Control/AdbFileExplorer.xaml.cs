@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -341,6 +342,56 @@ namespace ApkHelper.Control
         }
         #endregion
 
+
+        /// <summary>
+        /// 列出手机上的文件夹：填充文件列表（含".."），为树节点添加子文件夹，记下当前路径
+        /// </summary>
+        /// <param name="item">树节点（可为空）</param>
+        /// <param name="folder">手机上的文件夹路径</param>
+        private void LoadDirAndFile(TreeViewItem item, string folder)
+        {
+            if (!folder.EndsWith("/"))
+                folder += "/";
+            List<AppInfo2> entries = Common.ParseDirListing(CmdHelper.Execute("shell ls -p " + QuoteDevicePath(folder)));
+
+            _fileList.Clear();
+            if (folder != "/")
+                _fileList.Add(new AppInfo2 { Name = "..", IsFile = false });
+            foreach (AppInfo2 entry in entries)
+                _fileList.Add(entry);
+            this.fileList.ItemsSource = _fileList;
+
+            // 树节点第一次展开时添加子文件夹
+            if (item != null && item.Items.Count == 0)
+            {
+                foreach (AppInfo2 entry in entries)
+                {
+                    if (!entry.IsFile)
+                        item.Items.Add(CreateDirTreeItem(folder + entry.Name + "/", entry.Name));
+                }
+                item.IsExpanded = true;
+            }
+
+            _savedPath = folder;
+            this.statusLabel.Content = folder;
+        }
+
+        /// <summary>
+        /// 另存为：把选中的文件（文件夹）导出到用户选择的位置
+        /// </summary>
+        private void SaveAs_Click(object sender, RoutedEventArgs e)
+        {
+            AppInfo2 fileT = this.fileList.SelectedItem as AppInfo2;
+            if (fileT == null || StringHelper.CompareString(fileT.Name, ".."))
+                return;
+
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog { FileName = fileT.Name };
+            if (dialog.ShowDialog() != true)
+                return;
+
+            string output = CmdHelper.Execute("pull \"" + Common.AddDoubleQuotes(_savedPath + fileT.Name) + "\" \"" + dialog.FileName + "\"");
+            ApkHelper.Operate.ShowMessageBoxAsGreenInfo(output.Contains("error:") ? "导出失败：" + output : "已经保存到 " + dialog.FileName);
+        }
 
         private void tvDir_SourceUpdated(object sender, System.Windows.Data.DataTransferEventArgs e)
         {

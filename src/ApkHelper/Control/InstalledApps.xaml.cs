@@ -196,6 +196,43 @@ namespace ApkHelper.Control
         }
         #endregion
 
+        #region 导出
+
+        /// <summary>
+        /// 导出安装包到用户选择的位置
+        /// </summary>
+        private void btnExport_Click_1(object sender, RoutedEventArgs e)
+        {
+            curAppInfo = (AppInfo)((FrameworkElement)sender).DataContext;
+            // 判断
+            if (curAppInfo == null)
+                return;
+
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = Common.GetAppPkgName(curAppInfo) + ".apk",
+                Filter = "安装包|*.apk"
+            };
+            if (dialog.ShowDialog() != true)
+                return;
+
+            string deviceAPKFile = CmdHelper.Execute("shell pm path " + curAppInfo.AppActualPkgName).Trim();
+            if (!deviceAPKFile.Contains("package:"))
+            {
+                ApkHelper.Operate.ShowMessageBoxAsGreenInfo("由于权限问题，安装文件导出失败");
+                return;
+            }
+            curAppInfo.InstalledAppFilePath = deviceAPKFile.Replace("package:", "");
+
+            // 显示遮罩
+            MainWindow.mainWindow.ShowAdornerDecorator(true);
+            new CommandRunner("pull " + curAppInfo.InstalledAppFilePath + " \"" + dialog.FileName + "\"").CmdFinished += (sender3, e3) =>
+            {
+                _context.Post(SendOrPostCallback_Update, "export_ok");
+            };
+        }
+        #endregion
+
         #region 反编译
         /// <summary>
         /// 反编译
@@ -340,10 +377,10 @@ namespace ApkHelper.Control
             if (op == "uninstall_ok")
             {
                 // 删除该应用（如果对象存在）
-                this._appInfoList.Remove(curAppInfo);
+                this._appsList.Remove(curAppInfo);
 
                 // 重新加载数据
-                _context.Post(SendOrPostCallback_Update_DataSource, this._appInfoList);
+                _context.Post(SendOrPostCallback_Update_DataSource, this._appsList);
 
 
                 // 刷新应用

@@ -200,7 +200,7 @@ namespace ApkHelper.Control
        {
            if (DialogBox.MsgBox("您确定要把连接的设备关机吗？", "操作提示", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
            {
-               ADB.RunCmd("shutdown");
+               ADB.RunCmd("shell reboot -p");
            }
        }
 
@@ -320,7 +320,28 @@ namespace ApkHelper.Control
             {
                 return;
             }
-            ControlCommon.TriggerButtonClick(refreshButton);
+            RefeshView();
+        }
+
+        /// <summary>Saves the last screenshot to a file the user chooses (and makes that the capture button's default).</summary>
+        public void SaveToFile()
+        {
+            ApkConfig.WriteValue("CaptureProcessType", "SaveAsFile");
+            InitToolMenu();
+            if (Utils.EqualsIgnoreCase(strFileName, "") || !File.Exists(strFileName))
+            {
+                DialogBox.MsgBox("请先将手机连接到电脑", "");
+                RefeshView();
+                return;
+            }
+            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
+            {
+                FileName = "screenshot" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png",
+                Filter = "PNG图片|*.png"
+            };
+            if (dialog.ShowDialog() != true) return;
+            File.Copy(strFileName, dialog.FileName, true);
+            DialogBox.MsgBox("截屏图片已经保存到 " + dialog.FileName, "");
         }
 
         private void rectPos_MouseDown(object sender, MouseButtonEventArgs e)

@@ -22,8 +22,12 @@ namespace ApkHelper.Control
             set { _connectionInfoList = value; }
         }
 
+        /// <summary>The connection panel of the main window.</summary>
+        public static MobileConnect instance;
+
         public MobileConnect()
         {
+            instance = this;
             InitializeComponent();
             lblScrolling = new UIScrollingLabel(toolbarPanel.ActualWidth, toolbarPanel.ActualHeight, "");
             toolbarPanel.Children.Add(lblScrolling);
@@ -34,6 +38,14 @@ namespace ApkHelper.Control
             // Only an exactly empty ScrollInfo falls back to the built-in notice.
             string strScroll = Common.ScrollInfo != "" ? Common.ScrollInfo : "广而告之：如果您想通过批发安卓修改大师的永久会员账号赚钱，请点击顶部的“承接订单”联系我们，我们将给您最优惠的批发价。";
             if (lblScrolling != null) lblScrolling.setText(strScroll);
+        }
+
+        /// <summary>Whether a device is connected; when not, tells the user to connect one.</summary>
+        public bool CheckMobileConnect()
+        {
+            if (Common.IsConnected()) return true;
+            notifierExt.Show("请先把您的移动设备连接到电脑后继续..");
+            return false;
         }
 
         private void btnConnect_Click(object sender, RoutedEventArgs e)

@@ -28,6 +28,11 @@ namespace ApkHelper
         /// <summary>A short green notice at the bottom of the main window that closes by itself.</summary>
         public static void ShowMessageBoxAsGreenInfo(string msg)
         {
+            if (!Application.Current.Dispatcher.CheckAccess())
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() => ShowMessageBoxAsGreenInfo(msg)));
+                return;
+            }
             Window tip = new Window
             {
                 WindowStyle = WindowStyle.None,

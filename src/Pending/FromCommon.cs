@@ -63,6 +63,9 @@ public static class StringHelper
     public static string getValue(string content, string begin, string end) { throw new NotImplementedException(); }
     public static bool isNumeric(string s) { throw new NotImplementedException(); }
     public static bool notEmpty(string s, string def) { throw new NotImplementedException(); }
+    public static bool CompareString(string a, string b) { throw new NotImplementedException(); }
+    public static string GetLastPartOfPath(string path) { throw new NotImplementedException(); }
+    public static string SubStr(string s, int start, int end) { throw new NotImplementedException(); }
 }
 public static class Aapt
 {
@@ -72,8 +75,26 @@ public static class AdbHelper
 {
     public static string Device;
     public static string AdbCmd(string args) { throw new NotImplementedException(); }
+    public static string AdbCmd(string args, DataReceivedEventHandler onData) { throw new NotImplementedException(); }
 }
 public static class CmdHelper
 {
     public static string Run(string program, string args, DataReceivedEventHandler onData) { throw new NotImplementedException(); }
+    public static string Execute(string adbArgs) { throw new NotImplementedException(); }
+}
+public static class ApkContext
+{
+    public static string getAppName(string apkPath) { throw new NotImplementedException(); }
+    public static string getVersionName(string apkPath) { throw new NotImplementedException(); }
+}
+public class AppInfo
+{
+    public string AppActualPkgName { get; set; }
+    public int Index { get; set; }
+    public string InstalledAppFilePath { get; set; }
+}
+public static class DirHelper
+{
+    public static void CreateDir(string path) { throw new NotImplementedException(); }
+    public static bool IsDirExist(string path) { throw new NotImplementedException(); }
 }

@@ -6,6 +6,10 @@ public partial class Common
 {
     public static void editFile(MainWindow owner, string path) { throw new NotImplementedException(); }
 }
+public static class ProcessHelper
+{
+    public static string RunAdb(string args) { throw new NotImplementedException(); }
+}
 namespace ApkHelper.Library
 {
     public static class ReversalJavaDecompile

@@ -6,5 +6,6 @@ namespace ApkHelper
     public partial class MainWindow
     {
         public void SetLoading(bool loading) { throw new NotImplementedException(); }
+        public void ShowAdornerDecorator(bool show) { throw new NotImplementedException(); }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the program's account web server (sign-in, register, profile, home info, pages, the
-// billing page: always unpaid) and for its translation service; neither can be had here.
+// pay page: always unpaid) and for its translation service; neither can be had here.
 // Start: dotnet run --project stubs/SignInServer -- 8080 [--data <folder>]
 // Listens on http://127.0.0.1:<port>/ and keeps its users in <data>/users.json (default: a "data"
 // folder beside the program), the articles and newest version in <data>/site.json.
@@ -57,7 +57,6 @@ namespace SignInServer
                     case "/api/updateuserinfo.aspx": body = UpdateUserInfo(form); break;
                     case "/api/updatepassword.aspx": body = UpdatePassword(form); break;
                     case "/api/gethomeinfo.aspx": body = HomeInfo(form, root); break;
-                    case "/api/pay.aspx": body = PayStatus(form); break;
                     case "/api/translate.aspx": type = "application/json"; body = Translate(form); break;
                     default:
                         type = "text/html";
@@ -198,14 +197,6 @@ namespace SignInServer
             return Result(1, HomeUser(Field(form, "UserName")), articles, version);
         }
 
-        /// <summary>The billing stand-in: no payment is ever made, so the answer is always unpaid.</summary>
-        private static string PayStatus(NameValueCollection form)
-        {
-            User u = store.Find(Field(form, "UserName"));
-            return Result(0, null, new XElement("paid", 0), new XElement("MemberType", u == null ? 0 : u.MemberType),
-                new XElement("Message", "未支付：支付服务不可用"));
-        }
-
         /// <summary>q, from, to: one trans_result per line of q; dst is "[to] " + the line.</summary>
         private static string Translate(NameValueCollection form)
         {
@@ -241,9 +232,13 @@ namespace SignInServer
                         return Html(articles[id - 1].Title, "<p>" + HttpUtility.HtmlEncode(articles[id - 1].Body) + "</p>");
                     return Html("帮助", "<ul>" + string.Concat(articles.Select(a => "<li><a href=\"" + HttpUtility.HtmlAttributeEncode(Absolute(a.Url, root))
                         + "\">" + HttpUtility.HtmlEncode(a.Title) + "</a></li>")) + "</ul>");
+                case "/api/pay.aspx": // the billing stand-in: no payment is ever made, so the order stays unpaid
                 case "/pay.aspx":
                     User u = store.Find(Field(form, "UserName"));
-                    return Html("升级VIP服务", "<p>用户：" + HttpUtility.HtmlEncode(u == null ? "" : u.UserName) + "</p><p>状态：未支付（支付服务不可用）</p>");
+                    string[] kinds = { "普通用户", "包月VIP", "包年VIP", "永久VIP" };
+                    int.TryParse(Field(form, "MemberType"), out int want);
+                    return Html("升级VIP服务", "<p>用户：" + HttpUtility.HtmlEncode(u == null ? "（未知用户）" : u.UserName + "，现为" + kinds[u.MemberType % 4])
+                        + "</p><p>升级为：" + kinds[Math.Clamp(want, 0, 3)] + "</p><p>状态：未支付（支付服务不可用，会员类型不变）</p>");
                 case "/api/ssologin_wechat.aspx":
                 case "/api/ssologin_qq.aspx":
                     return Html("扫码登录", "<p>此服务器不提供微信/QQ登录，请使用用户名和密码登录。</p>");

@@ -283,7 +283,7 @@ namespace ApkHelper.Control
         /// </summary>
         private void SaveFile()
         {
-            Common.isDirty = false; //是否算是修改过文件
+            Common.isDirty = true; //保存修改后项目需要重新打包
 
             string eidtFile = "";
             if (CodeEditor.DataContext == null)

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Net;
+using System.Text;
+using Newtonsoft.Json.Linq;
+
+namespace ApkHelper.Library
+{
+    /// <summary>
+    /// Client of the translation service (language codes as in Common.getLaunguagesBaidu): HTTP POST
+    /// of the form q, from, to to the setting "translateUrl"; the reply is
+    /// {"from":"..","to":"..","trans_result":[{"src":"..","dst":".."}]}.
+    /// </summary>
+    public static class TranslateText
+    {
+        public static string Url = Common.Setting("translateUrl", Common.webRoot + "api/translate.aspx");
+
+        /// <summary>The translated text (one line per result), or "" when the service gives none.</summary>
+        public static string TranslateContent(string text, string from, string to)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return "";
+            }
+            try
+            {
+                using (WebClient client = new WebClient())
+                {
+                    NameValueCollection form = new NameValueCollection { { "q", text }, { "from", from }, { "to", to } };
+                    JArray results = JObject.Parse(Encoding.UTF8.GetString(client.UploadValues(Url, "POST", form)))["trans_result"] as JArray;
+                    return results == null ? "" : string.Join("\n", results.Select(r => (string)r["dst"]));
+                }
+            }
+            catch (Exception)
+            {
+                return "";
+            }
+        }
+    }
+}

@@ -55,6 +55,11 @@ namespace ApkHelper
             lstSearchResult.ItemsSource = null;
             Task.Run(() => Common.SearchProject(projectDir, word)).ContinueWith(t =>
             {
+                if (t.IsFaulted)
+                {
+                    lblSearch.Content = "搜索失败：" + t.Exception.InnerException.Message;
+                    return;
+                }
                 List<Common.SearchHit> hits = t.Result;
                 lblSearch.Content = "“" + word + "”：" + hits.Count + " 处（双击打开）";
                 List<ListBoxItem> items = new List<ListBoxItem>();

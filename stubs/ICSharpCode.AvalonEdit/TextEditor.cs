@@ -18,7 +18,8 @@ namespace ICSharpCode.AvalonEdit
             AcceptsTab = true,
             TextWrapping = TextWrapping.NoWrap,
             HorizontalScrollBarVisibility = ScrollBarVisibility.Auto,
-            VerticalScrollBarVisibility = ScrollBarVisibility.Auto
+            VerticalScrollBarVisibility = ScrollBarVisibility.Auto,
+            IsInactiveSelectionHighlightEnabled = true
         };
 
         public TextEditor()
@@ -83,7 +84,6 @@ namespace ICSharpCode.AvalonEdit
                 return;
             }
             box.Select(start, Math.Min(length, box.Text.Length - start));
-            box.Focus();
         }
 
         public void ScrollToLine(int line)

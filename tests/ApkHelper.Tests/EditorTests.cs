@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Specialized;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
 using System.Data;
 using System.Data.SQLite;
 using System.IO;
@@ -68,6 +72,42 @@ namespace ApkHelper.Tests
             string xml = FormatXmlCode.RestoreOriginalSmaliCodeFromOldDisplay("<?xml version=\"1.0\" encoding=\"utf-8\"?><resources><string name=\"a\">中</string></resources>");
             Assert.Equal("<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<resources>\r\n    <string name=\"a\">中</string>\r\n</resources>", xml);
             Assert.Equal(".method a()V  x\r\n.end method", FormatXmlCode.RestoreOriginalSmaliCodeFromOldDisplay(".method a()V  x  \n.end method\t"));
+        }
+
+        [Fact]
+        public void Translate_PostsTextAndCodes_JoinsResults_EmptyOnErrorReply()
+        {
+            HttpListener listener = new HttpListener();
+            int port = new Random().Next(20000, 40000);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            TranslateText.Url = "http://127.0.0.1:" + port + "/api/translate.aspx";
+            Task.Run(() =>
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    HttpListenerContext ctx = listener.GetContext();
+                    NameValueCollection form = new NameValueCollection();
+                    foreach (string pair in new StreamReader(ctx.Request.InputStream).ReadToEnd().Split('&'))
+                    {
+                        form[pair.Split('=')[0]] = WebUtility.UrlDecode(pair.Split('=')[1]);
+                    }
+                    string reply = form["q"] == "bad" ? "{\"error_code\":\"54001\"}"
+                        : "{\"from\":\"" + form["from"] + "\",\"to\":\"" + form["to"] + "\",\"trans_result\":[{\"src\":\"a\",\"dst\":\"" + form["to"] + ":" + form["q"] + "\"},{\"src\":\"b\",\"dst\":\"2\"}]}";
+                    byte[] body = Encoding.UTF8.GetBytes(reply);
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }
+            });
+            try
+            {
+                Assert.Equal("zh:Hello world\n2", TranslateText.TranslateContent("Hello world", "en", "zh"));
+                Assert.Equal("", TranslateText.TranslateContent("bad", "auto", "zh"));
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
     }
 }

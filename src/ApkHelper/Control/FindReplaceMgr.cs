@@ -260,7 +260,14 @@ namespace ApkHelper.Control
             button.Click += delegate
             {
                 ReadDialog();
-                action();
+                try
+                {
+                    action();
+                }
+                catch (System.ArgumentException ex)
+                {
+                    MessageBox.Show("查找内容无效：" + ex.Message);
+                }
             };
             buttons.Children.Add(button);
         }

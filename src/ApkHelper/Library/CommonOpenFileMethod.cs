@@ -27,7 +27,17 @@ namespace ApkHelper.Library
             }
             string className = File.ReadLines(path).Where(l => l.StartsWith(".class")).Select(l => Common.StringsAfter(l, " L", ";")).FirstOrDefault() ?? "";
             string javaFile = className.Split('$')[0].Replace('/', Path.DirectorySeparatorChar) + ".java";
-            JBDJavaGen.DecompileThen(path, outDir, false, sources => Common.editFile(MainWindow.mainWindow, Path.Combine(sources, javaFile)));
+            JBDJavaGen.DecompileThen(path, outDir, false, sources =>
+            {
+                if (File.Exists(Path.Combine(sources, javaFile)))
+                {
+                    Common.editFile(MainWindow.mainWindow, Path.Combine(sources, javaFile));
+                }
+                else
+                {
+                    ProcessHelper.OpenDir(sources);
+                }
+            });
         }
 
         /// <summary>The smali file of a class ("a/b/C" or "La/b/C;") in the project's smali folders; "" if none.</summary>

@@ -32,6 +32,7 @@ public partial class Common
     public static bool strIsInTextFile(string text, string key) { throw new NotImplementedException(); }
     public static string ReadValueFromIni(string iniFile, string key, string def) { throw new NotImplementedException(); }
     public static void WriteValueToIni(string iniFile, string key, string value) { throw new NotImplementedException(); }
+    public static string getResSearchKey(string type, string tagName) { throw new NotImplementedException(); }
 }
 public static partial class FileHelper
 {
@@ -66,6 +67,8 @@ public static class StringHelper
     public static bool CompareString(string a, string b) { throw new NotImplementedException(); }
     public static string GetLastPartOfPath(string path) { throw new NotImplementedException(); }
     public static string SubStr(string s, int start, int end) { throw new NotImplementedException(); }
+    public static int StrToInt(string s) { throw new NotImplementedException(); }
+    public static string ChangeTextLineStr(string text, int offset) { throw new NotImplementedException(); }
 }
 public static class Aapt
 {

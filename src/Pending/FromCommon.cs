@@ -84,6 +84,7 @@ public static class CmdHelper
 {
     public static string Run(string program, string args, DataReceivedEventHandler onData) { throw new NotImplementedException(); }
     public static string Execute(string adbArgs) { throw new NotImplementedException(); }
+    public static void CancelAll() { throw new NotImplementedException(); }
 }
 public static class ApkContext
 {

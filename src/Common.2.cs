@@ -411,8 +411,8 @@ public partial class Common
                 {
                     // Tells the user to switch to a Windows account with an English name. The loop
                     // then continues, and the pass still clears and signals at the end.
-                    MessageBox.Show(string.Concat("安卓修改大师遇到无法修复的错误，原因是您当前登录的Windows账号是中文的，请切换到英文的Windows账号后继续。错误信息：", key));
-                    StopLoading(MainWindow.mainWindow);
+                    // The WPF calls sit in ShowUnrepairable, so this method also runs without WPF.
+                    ShowUnrepairable(string.Concat("安卓修改大师遇到无法修复的错误，原因是您当前登录的Windows账号是中文的，请切换到英文的Windows账号后继续。错误信息：", key));
                 }
                 else if (errorType == "PublicNotDefine")
                 {

@@ -1,5 +1,4 @@
 using ICSharpCode.AvalonEdit.Highlighting;
-using Mantin.Controls.Wpf.Notification;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,0 +1,21 @@
+using ApkHelper;
+using System.Windows;
+
+/// <summary>The WPF calls of the common area's Common part, kept apart so the repairs run without WPF.</summary>
+public partial class Common
+{
+    /// <summary>Hides the busy overlay of the main window.</summary>
+    public static void StopLoading(MainWindow w)
+    {
+        if (w != null)
+        {
+            w.SetLoading(false);
+        }
+    }
+
+    private static void ShowUnrepairable(string message)
+    {
+        MessageBox.Show(message);
+        StopLoading(MainWindow.mainWindow);
+    }
+}

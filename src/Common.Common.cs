@@ -51,7 +51,16 @@ public partial class Common
                 }
                 hasTriedPackage = true;
                 log?.Invoke("正在自动修复" + htError.Count + "个错误并重新打包...");
-                RepairResourceErrors(projectDir, repackage);
+                try
+                {
+                    RepairResourceErrors(projectDir, repackage);
+                }
+                catch (Exception ex)
+                {
+                    // A repair that fails leaves no entries behind for the next build.
+                    htError.Clear();
+                    log?.Invoke("自动修复失败：" + ex.Message);
+                }
                 continue;
             }
             if (line.Trim() != "")

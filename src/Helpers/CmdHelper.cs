@@ -10,7 +10,8 @@ public static class CmdHelper
 
     /// <summary>
     /// Runs the program and waits for it; each output line (stdout and stderr) goes to onData
-    /// (may be null). Returns all output, or the start error when the program cannot run.
+    /// (may be null). Returns all output without its last line break (so a one-line answer such
+    /// as "package:/data/app/x.apk" can be passed on as is), or the start error.
     /// </summary>
     public static string Run(string program, string args, DataReceivedEventHandler onData)
     {
@@ -61,7 +62,7 @@ public static class CmdHelper
         p.Dispose();
         lock (output)
         {
-            return output.ToString();
+            return output.ToString().TrimEnd('\r', '\n');
         }
     }
 

@@ -40,6 +40,18 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
+        public void ApktoolFailureAlone_IsMarkedAndBuiltAgain()
+        {
+            using (var p = new TempProject())
+            {
+                Common.androlibFailed = false;
+                Assert.Equal(1, Build(p, "Exception in thread \"main\" brut.androlib.AndrolibException: brut.common.BrutException: could not exec"));
+                Assert.True(Common.androlibFailed);
+                Assert.Empty(Common.htError);
+            }
+        }
+
+        [Fact]
         public void BadLines_AreDroppedOrFilled()
         {
             string strings = string.Format(Res, "  <string name=\"a\">A</string>\n  <string name=\"b\">%s %s</string>\n");

@@ -11,7 +11,6 @@ namespace ApkHelper.Tests
         {
             using (var p = new TempProject())
             {
-                Directory.CreateDirectory(p.Dir);
                 File.WriteAllText(p.Dir + "u8.txt", "中文", new UTF8Encoding(true));
                 File.WriteAllText(p.Dir + "u16.txt", "中文", Encoding.Unicode);
                 File.WriteAllBytes(p.Dir + "plain.txt", new byte[] { 0x61, 0x62 });

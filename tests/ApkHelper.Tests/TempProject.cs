@@ -8,6 +8,8 @@ namespace ApkHelper.Tests
     {
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "apkh" + Guid.NewGuid().ToString("N")) + "/";
 
+        public TempProject() => Directory.CreateDirectory(Dir);
+
         public TempProject Write(string relative, string content)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Dir + relative));

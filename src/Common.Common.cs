@@ -103,7 +103,7 @@ public partial class Common
             {
                 AddError(value.Substring(8), "LayoutNoResource");
             }
-            else if (value.StartsWith("@") && value.Contains("/"))
+            else if (value.StartsWith("@") && value.Contains("/") && !value.Contains(":"))
             {
                 AddError(value.Substring(1).Replace("+", ""), "PublicNotDefine");
             }

@@ -87,6 +87,7 @@ namespace ApkHelper.Tests
                 .Write("res/layout/main.xml", "<LinearLayout app:navGraph=\"@navigation/nav_main\" />")
                 .Write("smali/a/R$navigation.smali", ".field public static final nav_main:I = 0x7f0d0000")
                 .Write("res/drawable/empty.png", "")
+                .Write("res/raw/MT_Bin1", "\u007fELF1")
                 .Write("res/values/public.xml", string.Format(Res, "  <public type=\"xml\" name=\"x\" id=\"0x7f120003\" />\n  <public type=\"navigation\" name=\"nav_main\" id=\"0x7f0d0000\" />\n"))
                 .Write("AndroidManifest.xml", "<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\" coreApp=\"true\"><application android:qihoo=\"activity\" android:label=\"\" /></manifest>"))
             {
@@ -100,6 +101,7 @@ namespace ApkHelper.Tests
                 Assert.Contains("0x7f120004", p.Read("smali/a/R$navigation.smali"));
                 Assert.Contains("versionName: 1.0.0", p.Read("apktool.yml"));
                 Assert.True(new System.IO.FileInfo(p.Dir + "res/drawable/empty.png").Length > 0);
+                Assert.True(p.Exists("res/raw/MT_Bin1.so"));
                 Assert.Equal("<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\" ><application  android:label=\"true\" /></manifest>", p.Read("AndroidManifest.xml"));
             }
         }

@@ -85,12 +85,12 @@ namespace ApkHelper.Domain
 
         public static string GetAPKAppName(string apkPath)
         {
-            return Aapt.getProp(apkPath, "application: label");
+            return ApkContext.getAppName(apkPath);
         }
 
         public static string GetAPKVersionNameFromApkFile(string apkPath)
         {
-            return Aapt.getProp(apkPath, "package: versionName");
+            return ApkContext.getVersionName(apkPath);
         }
     }
 }

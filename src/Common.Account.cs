@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
-using System.IO.Compression;
 using System.Reflection;
 using System.Text;
 using System.Windows;
@@ -133,7 +131,7 @@ public partial class Common
     /// <summary>Opens the page in the browser.</summary>
     public static void goUrl(string url)
     {
-        Process.Start(url);
+        ApkHelper.View.OpenUrlHelper.OpenUrlInNewWindow(url);
     }
 
     public static string GetVersion()
@@ -143,7 +141,7 @@ public partial class Common
 
     public static void UnZip(string zipFile, string outDir, object callback)
     {
-        ZipFile.ExtractToDirectory(zipFile, outDir);
+        CompressionHelper.ExtractZIP(zipFile, "", outDir, callback);
     }
 
     // WPF: kept apart so the gates run where WPF does not.

@@ -208,14 +208,14 @@ public partial class Common
     /// <summary>The text between the first begin and the next end ("" when either is missing).</summary>
     public static string GetBetween(string s, string begin, string end)
     {
-        int start = s.IndexOf(begin);
+        int start = s.IndexOf(begin, StringComparison.Ordinal);
         if (start < 0)
         {
             return "";
         }
         start += begin.Length;
         // An empty end reads to the end of the line.
-        int stop = end == "" ? s.IndexOfAny(new[] { '\r', '\n' }, start) : s.IndexOf(end, start);
+        int stop = end == "" ? s.IndexOfAny(new[] { '\r', '\n' }, start) : s.IndexOf(end, start, StringComparison.Ordinal);
         if (end == "" && stop < 0)
         {
             stop = s.Length;

@@ -57,7 +57,7 @@ public partial class Common
 
     public static void ShowMsg(string msg)
     {
-        MessageBox.Show(msg, "操作提示");
+        ApkHelper.Utility.ThemeMessageBox.Show(msg, "操作提示", MessageBoxButton.OK);
     }
 
     /// <summary>Gives the UI thread time to show what a worker posted before the worker goes on.</summary>

@@ -22,7 +22,7 @@ namespace ApkHelper
 
         public static MessageBoxResult ShowMessageBox(string msg, string caption, MessageBoxButton button)
         {
-            return MessageBox.Show(msg, caption, button);
+            return ApkHelper.Utility.ThemeMessageBox.Show(msg, caption, button);
         }
 
         /// <summary>A short green notice at the bottom of the main window that closes by itself.</summary>

@@ -39,6 +39,6 @@ public static class CommonDialog
 
     public static void showTipsDelog(string tips)
     {
-        MessageBox.Show(tips, "操作提示");
+        Common.ShowMsg(tips);
     }
 }

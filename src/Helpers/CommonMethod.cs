@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Text;
 using System.Threading;
 using System.Xml;
 
@@ -110,7 +109,7 @@ public static class CommonMethod
 
     public static void xWriter(string file, string content)
     {
-        File.WriteAllText(file, content, new UTF8Encoding(false));
+        Common.writeFileWithXmlNS(file, content);
     }
 
     public static string xReplace(string s, string find, string replace)
@@ -174,7 +173,7 @@ public static class CommonMethod
     {
         if (!onlyContent)
         {
-            dir.Delete(true);
+            FileUtil.DeleteFolder(dir.FullName);
             return;
         }
         foreach (FileInfo f in dir.GetFiles())

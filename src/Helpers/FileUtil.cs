@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
 using System.Windows;
 using Microsoft.Win32;
 
@@ -16,7 +15,7 @@ public static class FileUtil
     /// <summary>Writes UTF-8 without a BOM (apktool reads the manifest and apktool.yml).</summary>
     public static void Write(string path, string content)
     {
-        File.WriteAllText(path, content, new UTF8Encoding(false));
+        Common.writeFileWithXmlNS(path, content);
     }
 
     /// <summary>Deletes a folder and everything in it, read-only files too.</summary>

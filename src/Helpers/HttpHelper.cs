@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Net;
 using System.Text;
 
@@ -11,6 +12,22 @@ public static class HttpHelper
             using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
             {
                 return client.DownloadString(url);
+            }
+        }
+        catch (WebException)
+        {
+            return "";
+        }
+    }
+
+    /// <summary>The reply (UTF-8) to an HTTP POST of the form, "" when the server cannot be reached.</summary>
+    public static string Post(string url, NameValueCollection form)
+    {
+        try
+        {
+            using (WebClient client = new WebClient())
+            {
+                return Encoding.UTF8.GetString(client.UploadValues(url, "POST", form));
             }
         }
         catch (WebException)

@@ -1,11 +1,9 @@
-using System.Windows;
-
 /// <summary>The messages of the packaging screen.</summary>
 public static class MsgPanel
 {
     public static void Error(string msg)
     {
-        MessageBox.Show(msg, "操作提示");
+        Common.ShowMsg(msg);
     }
 
     public static void NoAdb()

@@ -1,10 +1,8 @@
-using System.Diagnostics;
-
 public static class SupportTools
 {
     /// <summary>Opens the page in the system's browser.</summary>
     public static void OpenUrl(string url)
     {
-        Process.Start(url);
+        ApkHelper.View.OpenUrlHelper.OpenUrlInNewWindow(url);
     }
 }

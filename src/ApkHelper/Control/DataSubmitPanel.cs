@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
-using System.Net;
-using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -60,17 +58,7 @@ namespace ApkHelper.Control
             {
                 form.Add(field.Key.ToString(), Convert.ToString(field.Value));
             }
-            try
-            {
-                using (WebClient client = new WebClient())
-                {
-                    return Encoding.UTF8.GetString(client.UploadValues(url, "POST", form));
-                }
-            }
-            catch (WebException)
-            {
-                return "";
-            }
+            return HttpHelper.Post(url, form);
         }
     }
 }

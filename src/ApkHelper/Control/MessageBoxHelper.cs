@@ -1,4 +1,5 @@
 using System.Windows;
+using ApkHelper.Utility;
 
 namespace ApkHelper.Control
 {
@@ -7,13 +8,13 @@ namespace ApkHelper.Control
     {
         public static void Warning(string msg)
         {
-            MessageBox.Show(msg, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
+            ThemeMessageBox.Show(msg, "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
         }
 
         /// <summary>True when the user answers Yes.</summary>
         public static bool Confirm(string msg)
         {
-            return MessageBox.Show(msg, "提示", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+            return ThemeMessageBox.Show(msg, "提示", MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
         }
     }
 }

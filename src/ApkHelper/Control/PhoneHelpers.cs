@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -24,7 +23,7 @@ namespace ApkHelper.Control
         /// <summary>Opens a local file with its program, or a folder in the file manager.</summary>
         public static void OpenFileOrDir(string path)
         {
-            Process.Start(path);
+            ApkHelper.Library.CommonOpenFileMethod.OpenFile(path);
         }
     }
 

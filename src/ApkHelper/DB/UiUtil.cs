@@ -21,7 +21,7 @@ namespace ApkHelper.DB
     {
         public static MessageBoxResult MsgBox(string text, string caption, MessageBoxButton button = MessageBoxButton.OK)
         {
-            return MessageBox.Show(text, caption, button);
+            return ApkHelper.Utility.ThemeMessageBox.Show(text, caption, button);
         }
     }
 

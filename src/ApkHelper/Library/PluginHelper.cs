@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -108,7 +107,7 @@ namespace ApkHelper.Library
                 {
                     CopyDir(Path.Combine(Common.pluginDir, "JavaPanel"), javaDir);
                 }
-                Process.Start(javaDir);
+                ApkHelper.Control.ProcessHelper.OpenDir(javaDir);
                 return;
             }
             string handler = "btn" + (button == "ReCompilePackage" ? "RePackage" : button) + "_Click";

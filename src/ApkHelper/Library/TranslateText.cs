@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Specialized;
 using System.Linq;
-using System.Net;
-using System.Text;
 using Newtonsoft.Json.Linq;
 
 namespace ApkHelper.Library
@@ -25,12 +23,9 @@ namespace ApkHelper.Library
             }
             try
             {
-                using (WebClient client = new WebClient())
-                {
-                    NameValueCollection form = new NameValueCollection { { "q", text }, { "from", from }, { "to", to } };
-                    JArray results = JObject.Parse(Encoding.UTF8.GetString(client.UploadValues(Url, "POST", form)))["trans_result"] as JArray;
-                    return results == null ? "" : string.Join("\n", results.Select(r => (string)r["dst"]));
-                }
+                NameValueCollection form = new NameValueCollection { { "q", text }, { "from", from }, { "to", to } };
+                JArray results = JObject.Parse(HttpHelper.Post(Url, form))["trans_result"] as JArray;
+                return results == null ? "" : string.Join("\n", results.Select(r => (string)r["dst"]));
             }
             catch (Exception)
             {

@@ -132,7 +132,7 @@ namespace ApkHelper.Windows
 
         public static void ShowBubbleOnMainWindow(string msg)
         {
-            MessageBox.Show(msg, "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+            ApkHelper.Operate.ShowMessageBoxAsGreenInfo(msg);
         }
 
         /// <summary>The QQ/WeChat login page in a window over the main window.</summary>

@@ -1,4 +1,3 @@
-using System;
 using System.Diagnostics;
 using System.IO;
 using System.Windows;
@@ -38,11 +37,7 @@ public static class FileUtil
         string value = IniUtil.Read(ini, key, "");
         if (value == "")
         {
-            Random random = new Random(Guid.NewGuid().GetHashCode());
-            for (int i = 0; i < 8; i++)
-            {
-                value += (char)('a' + random.Next(26));
-            }
+            value = RandomHelper.getRandomString(8);
             IniUtil.Write(ini, key, value);
         }
         return value;

@@ -85,12 +85,7 @@ namespace ApkHelper.Library
 
         private static void CopyDir(string from, string to)
         {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string dest = Path.Combine(to, file.Substring(from.Length).TrimStart('\\', '/'));
-                Directory.CreateDirectory(Path.GetDirectoryName(dest));
-                File.Copy(file, dest, true);
-            }
+            Common.CopyDirectory(new DirectoryInfo(from), new DirectoryInfo(to), true);
         }
 
         /// <summary>

@@ -85,9 +85,7 @@ namespace ApkHelper.Windows
 
         public static XmlDocument createXml()
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            return doc;
+            return CommonMethod.xinfo();
         }
 
         public static void setForm(XmlDocument doc, string xml)

@@ -64,18 +64,8 @@ namespace ApkHelper.Domain
         /// <summary>The launcher activity: from the project's manifest (MAIN + LAUNCHER), else from aapt.</summary>
         public static string getMainActivityName(string apkPath, string projectDir)
         {
-            string manifest = Path.Combine(projectDir, "AndroidManifest.xml");
-            if (File.Exists(manifest))
-            {
-                foreach (Match m in Regex.Matches(File.ReadAllText(manifest), "<activity(?:-alias)?\\s[^>]*?android:name=\"([^\"]+)\"[^>]*?(?<!/)>(.*?)</activity(?:-alias)?>", RegexOptions.Singleline))
-                {
-                    if (m.Groups[2].Value.Contains("android.intent.action.MAIN") && m.Groups[2].Value.Contains("android.intent.category.LAUNCHER"))
-                    {
-                        return m.Groups[1].Value;
-                    }
-                }
-            }
-            return Aapt.getProp(apkPath, "launchable-activity: name");
+            string activity = Common.GetLaunchActivity(projectDir);
+            return activity != "" ? activity : Aapt.getProp(apkPath, "launchable-activity: name");
         }
 
         public static string GetApkPackageFromFile(string apkPath)

@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using System.IO;
-using System.Windows;
 using Microsoft.Win32;
 
 /// <summary>File helpers of the packaging screen.</summary>
@@ -52,7 +51,7 @@ public static class FileUtil
             return;
         }
         File.Copy(apkPath.Trim(), dialog.FileName, true);
-        MessageBox.Show(okMessage, "操作提示");
+        Common.ShowMsg(okMessage);
         if (openDir)
         {
             Process.Start("explorer.exe", "/select,\"" + dialog.FileName + "\"");

@@ -1,8 +1,5 @@
-using System;
 using System.Diagnostics;
 using System.IO;
-using System.Text;
-using System.Windows;
 using Microsoft.Win32;
 
 /// <summary>File helpers of the packaging screen.</summary>
@@ -16,7 +13,7 @@ public static class FileUtil
     /// <summary>Writes UTF-8 without a BOM (apktool reads the manifest and apktool.yml).</summary>
     public static void Write(string path, string content)
     {
-        File.WriteAllText(path, content, new UTF8Encoding(false));
+        Common.writeFileWithXmlNS(path, content);
     }
 
     /// <summary>Deletes a folder and everything in it, read-only files too.</summary>
@@ -39,11 +36,7 @@ public static class FileUtil
         string value = IniUtil.Read(ini, key, "");
         if (value == "")
         {
-            Random random = new Random(Guid.NewGuid().GetHashCode());
-            for (int i = 0; i < 8; i++)
-            {
-                value += (char)('a' + random.Next(26));
-            }
+            value = RandomHelper.getRandomString(8);
             IniUtil.Write(ini, key, value);
         }
         return value;
@@ -58,7 +51,7 @@ public static class FileUtil
             return;
         }
         File.Copy(apkPath.Trim(), dialog.FileName, true);
-        MessageBox.Show(okMessage, "操作提示");
+        Common.ShowMsg(okMessage);
         if (openDir)
         {
             Process.Start("explorer.exe", "/select,\"" + dialog.FileName + "\"");

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -86,12 +85,7 @@ namespace ApkHelper.Library
 
         private static void CopyDir(string from, string to)
         {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string dest = Path.Combine(to, file.Substring(from.Length).TrimStart('\\', '/'));
-                Directory.CreateDirectory(Path.GetDirectoryName(dest));
-                File.Copy(file, dest, true);
-            }
+            Common.CopyDirectory(new DirectoryInfo(from), new DirectoryInfo(to), true);
         }
 
         /// <summary>
@@ -108,7 +102,7 @@ namespace ApkHelper.Library
                 {
                     CopyDir(Path.Combine(Common.pluginDir, "JavaPanel"), javaDir);
                 }
-                Process.Start(javaDir);
+                ApkHelper.Control.ProcessHelper.OpenDir(javaDir);
                 return;
             }
             string handler = "btn" + (button == "ReCompilePackage" ? "RePackage" : button) + "_Click";

@@ -85,9 +85,7 @@ namespace ApkHelper.Windows
 
         public static XmlDocument createXml()
         {
-            XmlDocument doc = new XmlDocument();
-            doc.XmlResolver = null;
-            return doc;
+            return CommonMethod.xinfo();
         }
 
         public static void setForm(XmlDocument doc, string xml)
@@ -132,7 +130,7 @@ namespace ApkHelper.Windows
 
         public static void ShowBubbleOnMainWindow(string msg)
         {
-            MessageBox.Show(msg, "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+            ApkHelper.Operate.ShowMessageBoxAsGreenInfo(msg);
         }
 
         /// <summary>The QQ/WeChat login page in a window over the main window.</summary>

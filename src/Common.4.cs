@@ -68,7 +68,7 @@ public partial class Common
                 if (apks.HaveString("package:"))
                 {
                     apks = apks.Replace("package:", "");
-                    AdbHelper.AdbCmd("pull " + apks + " " + apkPath);
+                    AdbHelper.AdbCmd("pull " + apks + " \"" + apkPath + "\"");
                     appInfo.setAppName(ApkContext.getAppName(apkPath));
                     appInfo.setVersion(ApkContext.getVersionName(apkPath));
                     string iconPath = ApkContext.getIconPath(apkPath);
@@ -114,7 +114,7 @@ public partial class Common
             if (apks.HaveString("package:"))
             {
                 apks = apks.Replace("package:", "");
-                AdbHelper.AdbCmd("pull " + apks + " " + apkPath);
+                AdbHelper.AdbCmd("pull " + apks + " \"" + apkPath + "\"");
                 appInfo.setAppName(Aapt.getProp(apkPath, "application: label"));
                 INIHelper.SetValue(iniPath, "AppName", appInfo.getAppName());
             }

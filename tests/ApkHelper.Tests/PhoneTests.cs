@@ -1,8 +1,11 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
 namespace ApkHelper.Tests
 {
+    [Collection("Adb")]
     public class PhoneTests
     {
         [Fact]
@@ -29,12 +32,35 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void InstalledAppLine_GivesPackageName_AndQuotesAreEscapedForTheCommandLine()
+        public void GetAppInfo1_PullsTheApkOfAnInstalledApp_IntoTheAppDirAndItsIni()
         {
-            var app = Common.GetAppInfoAtAppPkgsStr("com.example.game ");
-            Assert.Equal("com.example.game", app.AppActualPkgName);
-            Assert.Equal("com.example.game", Common.Param(app));
-            Assert.Equal("'a\\\"b c'", Common.AddDoubleQuotes("'a\"b c'"));
+            using (TempProject t = new TempProject().Write("device/data/app/com.example.game/base.apk", "apk bytes"))
+            {
+                string dir = t.Dir + "my apps";
+                Environment.SetEnvironmentVariable("ADB_STUB_DEVICE", t.Dir + "device");
+                Common.Adb = StandInAdb();
+                AdbHelper.Device = "";
+                Common.appDir = dir;
+
+                Common.getAppInfo1("com.example.game");
+                Assert.Equal("apk bytes", File.ReadAllText(Path.Combine(dir, "com.example.game.apk")));
+                Assert.True(File.Exists(Path.Combine(dir, "com.example.game.ini")));
+
+                Common.getAppInfo1("com.example.unknown");
+                Assert.False(File.Exists(Path.Combine(dir, "com.example.unknown.apk")));
+            }
+        }
+
+        /// <summary>The built adb stand-in (stubs/AdbDevice), found from the test assembly: the repo root is above tests/.</summary>
+        private static string StandInAdb()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs")))
+            {
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            }
+            string bin = Path.Combine(dir, "stubs", "AdbDevice", "bin", "Debug", "net10.0");
+            return File.Exists(Path.Combine(bin, "adb.exe")) ? Path.Combine(bin, "adb.exe") : Path.Combine(bin, "adb");
         }
     }
 }

@@ -217,11 +217,11 @@ namespace ApkHelper.Control
                 // 判断是文件夹还是文件，选择不同语句
                 if (DirHelper.IsDirExist(filePath))
                 {
-                    uploadError = CmdHelper.Execute("push \"" + filePath + "\" " + _savedPath + StringHelper.GetLastPartOfPath(filePath)).Contains("error:");
+                    uploadError = CmdHelper.Execute("push \"" + filePath + "\" \"" + _savedPath + StringHelper.GetLastPartOfPath(filePath) + "\"").Contains("error:");
                 }
                 else
                 {
-                    uploadError = CmdHelper.Execute("push \"" + filePath + "\" " + _savedPath).Contains("error:");
+                    uploadError = CmdHelper.Execute("push \"" + filePath + "\" \"" + _savedPath + "\"").Contains("error:");
                 }
 
                 

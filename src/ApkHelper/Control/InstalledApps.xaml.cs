@@ -277,7 +277,7 @@ namespace ApkHelper.Control
                 appInfo.InstalledAppFilePath = deviceAPKFile.Replace("package:", "");
 
                 // 将这些APK文件导出到客户机中
-                new CommandRunner("pull " + appInfo.InstalledAppFilePath + " " + localAPKFilename).CmdFinished += (sender3, e3) =>
+                new CommandRunner("pull " + appInfo.InstalledAppFilePath + " \"" + localAPKFilename + "\"").CmdFinished += (sender3, e3) =>
                 {
                     _context.Post(SendOrPostCallback_AppAction, new AppActionArgs(localAPKFilename, unPackType));
                 };

@@ -242,7 +242,7 @@ namespace ApkHelper.Control
                ADB.RunCmd("shell /system/bin/screencap -p /sdcard/screenshot.png");
                strFileName = Utils.Combile(Common.cacheDir, "screenshot.png");
                strDir = Utils.Combile(Common.cacheDir, "screenshot1.jpg");
-               ADB.RunCmd(Utils.Combile("pull /sdcard/screenshot.png ", strFileName));
+               ADB.RunCmd(Utils.Combile("pull /sdcard/screenshot.png ", "\"" + strFileName + "\""));
                // Invoke blocks this pool thread until the preview has been updated on the UI
                // thread.
                Dispatcher.Invoke(new ScreenshotCallback(doShowScreenShot),strFileName);

@@ -1,5 +1,3 @@
-using System.Windows.Controls;
-
 namespace ApkHelper
 {
     public partial class MainWindow
@@ -7,19 +5,19 @@ namespace ApkHelper
         /// <summary>Shows the merge screen, whose log follows a merge.</summary>
         public void ShowCommonLog()
         {
-            SelectTab(t => t.Name == "tciMergeProject");
+            ChangeMainPanel("tciMergeProject");
         }
 
         /// <summary>Shows the home screen (the guide).</summary>
         public void ShowGuide()
         {
-            SelectTab(t => t.Name == "tciHome");
+            ChangeMainPanel("tciHome");
         }
 
         /// <summary>Shows the packaging screen.</summary>
         public void ShowMainPanel()
         {
-            SelectTab(t => t.Content != null && t.Content.GetType().Name == "PakagePanel");
+            ChangeMainPanel("tciPakagePanel");
         }
 
         /// <summary>false: locks the screens and shows the busy overlay while a worker runs; true: gives them back.</summary>
@@ -27,18 +25,6 @@ namespace ApkHelper
         {
             tabMain.IsEnabled = b;
             SetLoading(!b);
-        }
-
-        private void SelectTab(System.Func<TabItem, bool> match)
-        {
-            foreach (object item in tabMain.Items)
-            {
-                if (item is TabItem tab && match(tab))
-                {
-                    tabMain.SelectedItem = tab;
-                    return;
-                }
-            }
         }
     }
 }

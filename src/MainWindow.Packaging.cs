@@ -79,9 +79,7 @@ namespace ApkHelper
                     if ((apk = ChooseFile("安装包|*.apk")) != null) UnPackApk(apk);
                     break;
                 case "pack":
-                    ChangeMainPanel("tciPakagePanel");
-                    Common.hasTriedPackage = false;
-                    pakagePanel.package();
+                    PluginHelper.PackagePanelBtnClick(this, "RePackage");
                     break;
                 case "install":
                     ChangeMainPanel("tciPakagePanel");

@@ -16,8 +16,9 @@ namespace ApkHelper
 
         public MainWindow()
         {
-            InitializeComponent();
+            // Set first: the screens made by InitializeComponent read it.
             mainWindow = this;
+            InitializeComponent();
         }
 
         private void tabMain_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -27,6 +27,8 @@ namespace ApkHelper.Control
          
         private void UserControl_Initialized(object sender, EventArgs e)
         {
+            // The saved engine holds from the start, also for builds run before this panel is shown.
+            Common.ApkTool = Common.GetConfig("ApkTool", Common.ApkTool);
         }
 
          

@@ -92,7 +92,7 @@ namespace ApkHelper.Control
             package();
         }
 
-        private void btnRePackage_Click(object sender, RoutedEventArgs e)
+        internal void btnRePackage_Click(object sender, RoutedEventArgs e)
         {
             RePackage();
         }
@@ -921,7 +921,7 @@ namespace ApkHelper.Control
             RunApk(SelectApkPanel.apkCompileApkPath);
         }
 
-        private void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
+        internal void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
         {
             RunApk(SelectApkPanel.apkCompileApkPath);
         }
@@ -945,7 +945,7 @@ namespace ApkHelper.Control
             SaveApkFile();
         }
 
-        private void btnSaveAs_Click(object sender, RoutedEventArgs e)
+        internal void btnSaveAs_Click(object sender, RoutedEventArgs e)
         {
             SaveApkFile();
         }
@@ -1057,7 +1057,7 @@ namespace ApkHelper.Control
             MsgPanel.Error("已经将项目地址复制到剪切板，请根据教程进行调试");
         }
 
-        private void btnShowLog_Click(object sender, RoutedEventArgs e)
+        internal void btnShowLog_Click(object sender, RoutedEventArgs e)
         {
             if (AdbAction.Instance.HasConnection())
             {
@@ -1065,7 +1065,7 @@ namespace ApkHelper.Control
                 {
                     // "*:E" limits logcat to error priority and above. The append string selects
                     // the connected device when more than one is attached.
-                    System.Diagnostics.Process.Start($"cmd.exe", $"/c adb {AdbAction.Instance.GetDeviceAppendStr()} logcat *:E");
+                    System.Diagnostics.Process.Start($"cmd.exe", $"/c \"{Common.Adb}\" {AdbAction.Instance.GetDeviceAppendStr()} logcat *:E");
                 }
             }
         }
@@ -1080,7 +1080,7 @@ namespace ApkHelper.Control
             CommonDialog.showHelpDelog(MainWindow.mainWindow);
         }
 
-        private void btnOpenDir_Click(object sender, RoutedEventArgs e)
+        internal void btnOpenDir_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1096,12 +1096,12 @@ namespace ApkHelper.Control
             CommonDialog.showAddQQDelog(MainWindow.mainWindow);
         }
 
-        private void btnViewSource_Click(object sender, RoutedEventArgs e)
+        internal void btnViewSource_Click(object sender, RoutedEventArgs e)
         {
             CommonDialog.showSourceViewer(SelectApkPanel.apkSourcePath + "source.apk");
         }
 
-        private void btnOpenProject_Click(object sender, RoutedEventArgs e)
+        internal void btnOpenProject_Click(object sender, RoutedEventArgs e)
         {
             Process.Start(SelectApkPanel.apkSourcePath);
         }

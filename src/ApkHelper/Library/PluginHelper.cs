@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
@@ -111,42 +110,23 @@ namespace ApkHelper.Library
                 Process.Start(javaDir);
                 return;
             }
-            string handler = "btn" + (button == "ReCompilePackage" ? "RePackage" : button) + "_Click";
-            foreach (object item in w.tabMain.Items)
+            ApkHelper.Control.PakagePanel panel = w.pakagePanel;
+            w.ChangeMainPanel("tciPakagePanel");
+            // After the tab is shown, so the panel has loaded its settings.
+            w.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
             {
-                TabItem tab = item as TabItem;
-                object panel = tab == null ? null : FindPakagePanel(tab.Content);
-                if (panel != null)
+                switch (button)
                 {
-                    tab.IsSelected = true;
-                    // After the tab is shown, so the panel has loaded its settings.
-                    w.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
-                        panel.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                            .Invoke(panel, new object[] { panel, new RoutedEventArgs() })));
-                    return;
+                    case "RePackage":
+                    case "ReCompilePackage": panel.btnRePackage_Click(panel, null); break;
+                    case "SaveAs": panel.btnSaveAs_Click(panel, null); break;
+                    case "ShowLog": panel.btnShowLog_Click(panel, null); break;
+                    case "ViewSource": panel.btnViewSource_Click(panel, null); break;
+                    case "OpenProject": panel.btnOpenProject_Click(panel, null); break;
+                    case "OpenDir": panel.btnOpenDir_Click(panel, null); break;
+                    case "InstallToMobile": panel.btnInstallToMobile_Click(panel, null); break;
                 }
-            }
-        }
-
-        private static object FindPakagePanel(object element)
-        {
-            if (element == null || element.GetType().Name == "PakagePanel")
-            {
-                return element;
-            }
-            if (!(element is DependencyObject))
-            {
-                return null;
-            }
-            foreach (object child in LogicalTreeHelper.GetChildren((DependencyObject)element))
-            {
-                object found = FindPakagePanel(child);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
+            }));
         }
     }
 }

@@ -19,6 +19,8 @@ namespace ApkHelper
             // Set first: the screens made by InitializeComponent read it.
             mainWindow = this;
             InitializeComponent();
+            // The output folder the packaging screens list before they first write to it.
+            System.IO.Directory.CreateDirectory(Common.packagedDir);
         }
 
         private void tabMain_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace ApkHelper.Tests
 {
+    [Collection("SelectApkPanel")]
     public class AppInfoTests
     {
         private const string Manifest = "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\" package=\"com.old.app\">\n"

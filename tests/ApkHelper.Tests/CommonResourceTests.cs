@@ -4,6 +4,7 @@ using Xunit;
 namespace ApkHelper.Tests
 {
     /// <summary>Resource ids and the Gradle conversion (Common.4.cs, Common.5.cs).</summary>
+    [Collection("SelectApkPanel")]
     public class CommonResourceTests
     {
         [Fact]

@@ -16,20 +16,16 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void Channel_IsPutAtItsKey_InMetaDataStringOrLine()
-        {
-            string manifest = "<application>\n<meta-data android:value=\"old\"\n  android:name=\"UMENG_CHANNEL\"/>\n<meta-data android:name=\"OTHER\" android:value=\"keep\"/>\n</application>";
-            Assert.Equal(manifest.Replace("\"old\"", "\"c7\""), FileExecuteHelper.changeApkChanels(manifest, "UMENG_CHANNEL", "c7"));
-            Assert.Equal("<string name=\"channel\">c7</string>", FileExecuteHelper.changeApkChanels("<string name=\"channel\">old</string>", "channel", "c7"));
-            Assert.Equal("a=1\r\nCHANNEL = c7\r\n", FileExecuteHelper.changeApkChanels("a=1\r\nCHANNEL = old\r\n", "CHANNEL", "c7"));
-        }
-
-        [Fact]
-        public void ChannelKey_IsTheManifestMetaDataNamedChannel()
+        public void Channel_KeyIsFoundInTheManifest_AndTheChannelPutAtItsKey()
         {
             string dir = NewDir();
-            File.WriteAllText(dir + "AndroidManifest.xml", "<manifest><application><meta-data android:name=\"APP_KEY\" android:value=\"1\"/><meta-data android:name=\"UMENG_CHANNEL\" android:value=\"x\"/></application></manifest>");
-            Assert.Equal("UMENG_CHANNEL", Common.GetApkChannelKey(dir + "AndroidManifest.xml"));
+            string manifest = "<application>\n<meta-data android:name=\"APP_KEY\" android:value=\"1\"/>\n<meta-data android:value=\"old\"\n  android:name=\"UMENG_CHANNEL\"/>\n</application>";
+            File.WriteAllText(dir + "AndroidManifest.xml", manifest);
+            string key = Common.GetApkChannelKey(dir + "AndroidManifest.xml");
+            Assert.Equal("UMENG_CHANNEL", key);
+            Assert.Equal(manifest.Replace("\"old\"", "\"c7\""), FileExecuteHelper.changeApkChanels(manifest, key, "c7"));
+            Assert.Equal("<string name=\"channel\">c7</string>", FileExecuteHelper.changeApkChanels("<string name=\"channel\">old</string>", "channel", "c7"));
+            Assert.Equal("a=1\r\nCHANNEL = c7\r\n", FileExecuteHelper.changeApkChanels("a=1\r\nCHANNEL = old\r\n", "CHANNEL", "c7"));
             File.WriteAllText(dir + "AndroidManifest.xml", "<manifest><application/></manifest>");
             Assert.Equal("", Common.GetApkChannelKey(dir + "AndroidManifest.xml"));
         }

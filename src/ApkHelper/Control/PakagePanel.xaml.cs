@@ -157,6 +157,8 @@ namespace ApkHelper.Control
             _cleanBuild = cleanBuildCheck.IsChecked == true;
             _needAlign = alignCheck.IsChecked == true;
             _isMoban = mobanRadio.IsChecked == true;
+            // 兼容模式打包: the build uses apktool_shaka.jar (and keeps it for the project, see ThreadPackageProc).
+            _hasPackaged = tryShakaRadio.IsChecked == true;
 
             string ymlPath = SelectApkPanel.apkSourcePath + "apktool.yml";
             if (!File.Exists(ymlPath))

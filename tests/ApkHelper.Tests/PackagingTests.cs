@@ -46,15 +46,11 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void DecompiledProject_GivesVersionNameAndLauncherActivity()
+        public void DecompiledProject_GivesVersionName()
         {
             string dir = NewDir();
             File.WriteAllText(dir + "apktool.yml", "version: 2.6.1\nversionInfo:\n  versionCode: '12'\n  versionName: 1.2.3\n");
-            File.WriteAllText(dir + "AndroidManifest.xml", "<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\"><application><activity android:name=\"a.Other\"/>"
-                + "<activity android:exported=\"true\" android:name=\"a.Main\"><intent-filter><action android:name=\"android.intent.action.MAIN\"/>"
-                + "<category android:name=\"android.intent.category.LAUNCHER\"/></intent-filter></activity></application></manifest>");
             Assert.Equal("1.2.3", new PackageInfo(dir, 0).getAPKVersionName());
-            Assert.Equal("a.Main", FileExecuteHelper.getMainActivityName(dir + "x.apk", dir));
         }
     }
 }

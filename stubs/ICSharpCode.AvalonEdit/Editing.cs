@@ -53,7 +53,12 @@ namespace ICSharpCode.AvalonEdit.Editing
             set
             {
                 DocumentLine line = document.GetLineByOffset(document.GetOffset(value.Line));
-                box.CaretIndex = line.Offset + Math.Max(0, Math.Min(value.Column - 1, line.Length));
+                int offset = line.Offset + Math.Max(0, Math.Min(value.Column - 1, line.Length));
+                // As in AvalonEdit, a caret put inside the selection keeps it (the editor's right click).
+                if (box.SelectionLength == 0 || offset < box.SelectionStart || offset > box.SelectionStart + box.SelectionLength)
+                {
+                    box.CaretIndex = offset;
+                }
             }
         }
     }

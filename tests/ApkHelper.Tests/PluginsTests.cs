@@ -41,18 +41,7 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void LastInsertCode_IsNullUntilWritten_ThenRoundTrips()
-        {
-            string file = Path.Combine(TempDir(), "P.txt");
-            File.WriteAllText(file, "code\n");
-            PluginInfo p = new PluginInfo(file);
-            Assert.Null(PluginInfoFileCommon.GetLastInsertCode(p));
-            PluginInfoFileCommon.ReWriteLastInsertCode(p, "a\r\nb");
-            Assert.Equal("a\r\nb", PluginInfoFileCommon.GetLastInsertCode(new PluginInfo(file)));
-        }
-
-        [Fact]
-        public void InsertCode_PluginCopiesItsFilesAndFillsTheRegister_XmlPluginSetsTheAttribute()
+        public void InsertCode_KeepsCodeWithRegisterAsLastInserted_PluginCopiesItsFiles_XmlPluginSetsTheAttribute()
         {
             string dir = TempDir(), project = TempDir() + "/";
             File.WriteAllText(Path.Combine(dir, "W.txt"), "# kind: Plugin\n# target: smali\n    invoke-static {$var}, LW;->show()V\n");
@@ -60,6 +49,7 @@ namespace ApkHelper.Tests
             File.WriteAllText(Path.Combine(dir, "W", "smali", "W.smali"), ".class LW;");
             Common.LocalVarName = "v3";
             PluginInfo p = new PluginInfo(Path.Combine(dir, "W.txt"));
+            Assert.Null(PluginInfoFileCommon.GetLastInsertCode(p));
             PluginHelper.InsertCode(p, project);
             Assert.Equal("    invoke-static {v3}, LW;->show()V", PluginInfoFileCommon.GetLastInsertCode(p));
             Assert.True(File.Exists(Path.Combine(project, "smali", "W.smali")));

@@ -54,6 +54,10 @@ namespace ApkHelper.Control
             TranslateSeparator.Visibility = translate;
             isLayoutMode = filePath.EndsWith(".xml") && filePath.Contains("layout");
             LayoutView.Visibility = isLayoutMode ? Visibility.Visible : Visibility.Collapsed;
+            if (isLayoutMode)
+            {
+                LayoutView.ShowCurrentID(CodeEditor.Text, 0, false, 1);
+            }
 
             FileInfo file = new FileInfo(filePath);
             List<FileInfo> classes = file.Extension == ".smali" ? file.Directory.GetFiles("*.smali").OrderBy(f => f.Name).ToList() : new List<FileInfo>();

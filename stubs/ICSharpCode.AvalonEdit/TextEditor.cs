@@ -4,6 +4,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using ICSharpCode.AvalonEdit.Document;
 using ICSharpCode.AvalonEdit.Editing;
 using ICSharpCode.AvalonEdit.Highlighting;
@@ -36,6 +37,16 @@ namespace ICSharpCode.AvalonEdit
         }
 
         public event EventHandler TextChanged;
+
+        /// <summary>Focus given to the editor goes on to its text, as in AvalonEdit.</summary>
+        protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnGotKeyboardFocus(e);
+            if (e.NewFocus == this)
+            {
+                box.Focus();
+            }
+        }
 
         public TextArea TextArea { get; private set; }
 

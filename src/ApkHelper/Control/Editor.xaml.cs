@@ -637,7 +637,7 @@ namespace ApkHelper.Control
                             if (lines[i].Contains(selectwords))
                             {
                                 CodeEditor.CaretOffset = offset;
-                                CodeEditor.ScrollToLine(selectlines);
+                                CodeEditor.ScrollToLine(i + 1);
                                 CodeEditor.Focus();
                                 CodeEditor.UpdateLayout();
                                 selectlines = -1;
@@ -1159,7 +1159,7 @@ namespace ApkHelper.Control
             }
             else if (prcistr.Contains(".method") && prcistr.Contains(" ") && prcistr.Contains("("))
             {
-                String methodstr = prcistr.Substring(prcistr.LastIndexOf(" "));
+                String methodstr = prcistr.Substring(prcistr.LastIndexOf(" ") + 1);
                 if (methodstr.Contains("("))
                 {
                     methodstr = methodstr.Substring(0, methodstr.IndexOf("("));

@@ -1751,6 +1751,7 @@ namespace ApkHelper.Control
                     CodeEditor.Text = CodeEditor.Text + onCreateCode;
                     SaveFile();
                     MainWindow.mainWindow.changePictureButtonWait2Do(false);
+                    AutoFixOnCreateFunction(); //在新加的onCreate中自动插入小插件
                 }
                 return false;
             }

@@ -35,17 +35,10 @@ public partial class Common
         return sb.ToString();
     }
 
-    /// <summary>The text after the first begin, up to the next end; "" when either is missing.</summary>
+    /// <summary>The text after the first begin, up to the next end; "" when either is missing (Common.GetBetween).</summary>
     public static string StringsAfter(string s, string begin, string end)
     {
-        int from = s.IndexOf(begin, StringComparison.Ordinal);
-        if (from < 0)
-        {
-            return "";
-        }
-        from += begin.Length;
-        int to = s.IndexOf(end, from, StringComparison.Ordinal);
-        return to < 0 ? "" : s.Substring(from, to - from);
+        return GetBetween(s, begin, end);
     }
 
     /// <summary>The search key of a resource: "[res]id/name" when public.xml gives it an id, else the name.</summary>

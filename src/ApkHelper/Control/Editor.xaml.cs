@@ -1448,6 +1448,10 @@ namespace ApkHelper.Control
         /// <param name="e"></param>
         private void tc_Editor_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.OriginalSource != EditorTabControl)
+            {
+                return; //内部下拉框的选择变化也会冒泡到这里（初始化时JavaTab尚未创建）
+            }
             if (JavaTab.IsSelected)
             {
                 _findReplaceMgr.CurrentEditor = new TextEditorAdapter(JavaEditor);

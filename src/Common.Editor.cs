@@ -35,7 +35,7 @@ public partial class Common
         return sb.ToString();
     }
 
-    /// <summary>The text after the first begin, up to the next end; "" when either is missing.</summary>
+    /// <summary>The text after the first begin, up to the next end; "" when either is missing (Common.GetBetween).</summary>
     public static string StringsAfter(string s, string begin, string end)
     {
         return GetBetween(s, begin, end);

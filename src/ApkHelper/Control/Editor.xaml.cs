@@ -637,7 +637,7 @@ namespace ApkHelper.Control
                             if (lines[i].Contains(selectwords))
                             {
                                 CodeEditor.CaretOffset = offset;
-                                CodeEditor.ScrollToLine(selectlines);
+                                CodeEditor.ScrollToLine(i + 1);
                                 CodeEditor.Focus();
                                 CodeEditor.UpdateLayout();
                                 selectlines = -1;
@@ -1159,7 +1159,7 @@ namespace ApkHelper.Control
             }
             else if (prcistr.Contains(".method") && prcistr.Contains(" ") && prcistr.Contains("("))
             {
-                String methodstr = prcistr.Substring(prcistr.LastIndexOf(" "));
+                String methodstr = prcistr.Substring(prcistr.LastIndexOf(" ") + 1);
                 if (methodstr.Contains("("))
                 {
                     methodstr = methodstr.Substring(0, methodstr.IndexOf("("));
@@ -1448,6 +1448,10 @@ namespace ApkHelper.Control
         /// <param name="e"></param>
         private void tc_Editor_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (e.OriginalSource != EditorTabControl)
+            {
+                return; //内部下拉框的选择变化也会冒泡到这里（初始化时JavaTab尚未创建）
+            }
             if (JavaTab.IsSelected)
             {
                 _findReplaceMgr.CurrentEditor = new TextEditorAdapter(JavaEditor);
@@ -1751,6 +1755,7 @@ namespace ApkHelper.Control
                     CodeEditor.Text = CodeEditor.Text + onCreateCode;
                     SaveFile();
                     MainWindow.mainWindow.changePictureButtonWait2Do(false);
+                    AutoFixOnCreateFunction(); //在新加的onCreate中自动插入小插件
                 }
                 return false;
             }

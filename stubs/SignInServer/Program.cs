@@ -234,6 +234,8 @@ namespace SignInServer
                         + "\">" + HttpUtility.HtmlEncode(a.Title) + "</a></li>")) + "</ul>");
                 case "/api/pay.aspx": // the billing stand-in: no payment is ever made, so the order stays unpaid
                 case "/pay.aspx":
+                    if (Field(form, "action") == "query")
+                        return "<root><success>0</success></root>"; // the order is never paid
                     User u = store.Find(Field(form, "UserName"));
                     string[] kinds = { "普通用户", "包月VIP", "包年VIP", "永久VIP" };
                     int.TryParse(Field(form, "MemberType"), out int want);

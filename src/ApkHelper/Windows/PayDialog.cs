@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using ApkHelper.Tools;
@@ -6,8 +7,8 @@ namespace ApkHelper.Windows
 {
     /// <summary>
     /// The VIP upgrade: the user picks monthly, yearly or permanent and pays on the pay page of the
-    /// server; "我已支付" asks the billing service, which can't be had here: its stand-in (IsPaid)
-    /// always answers unpaid, so the membership never changes here.
+    /// server; "我已支付" asks the server's pay page whether the order is paid. The billing service
+    /// can't be had here: its stand-in (stubs/SignInServer) always answers unpaid.
     /// </summary>
     public class PayDialog : Window
     {
@@ -63,10 +64,11 @@ namespace ApkHelper.Windows
             Close();
         }
 
-        /// <summary>Stand-in for the billing service, which can't be had: always unpaid.</summary>
+        /// <summary>Whether the order is paid: the pay page answers &lt;success&gt;1&lt;/success&gt; for a paid one.</summary>
         private static bool IsPaid(string userName, int memberType)
         {
-            return false;
+            NameValueCollection form = new NameValueCollection { { "UserName", userName }, { "MemberType", memberType.ToString() }, { "action", "query" } };
+            return HelperMethods.extractVal(HttpHelper.Post(Common.webRoot + "api/pay.aspx", form), "success") == "1";
         }
     }
 }

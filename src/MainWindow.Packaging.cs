@@ -95,7 +95,7 @@ namespace ApkHelper
                 case "zipalign":
                     if ((apk = ChooseFile("安装包|*.apk")) != null)
                     {
-                        RunToolJob("对齐优化 " + apk, (ctx, status, onData) => PackageHelper.RunAlign(" -v 4 \"" + apk + "\" \"" + OutPath(apk, "_aligned.apk") + "\""));
+                        RunToolJob("对齐优化 " + apk, (ctx, status, onData) => PackageHelper.RunAlign(" -v 4 \"" + apk + "\" \"" + OutPath(apk, "_aligned.apk") + "\"", onData));
                     }
                     break;
                 case "dex2jar":

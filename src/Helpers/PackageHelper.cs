@@ -77,9 +77,9 @@ public static class PackageHelper
     }
 
     /// <summary>zipalign with the given arguments ("-v 4 in out"); an existing output is overwritten.</summary>
-    public static void RunAlign(string args)
+    public static void RunAlign(string args, DataReceivedEventHandler onData = null)
     {
-        CmdHelper.Run(Common.Zipalign, "-f" + args, null);
+        CmdHelper.Run(Common.Zipalign, "-f " + args, onData);
     }
 
     /// <summary>Signs inApk into outApk: apksigner when V2 is wanted (V1 as chosen), else jarsigner (V1 only).</summary>

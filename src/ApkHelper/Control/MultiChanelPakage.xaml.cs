@@ -322,7 +322,7 @@ namespace ApkHelper.Control
                     File.WriteAllText(this.androidmanifestPath, channelContent);
                     String distDir = Path.Combine(this.rajFilePath, "dist\\");
                     String curFilePath = "";
-                    String outFilePath = Common.packagedDir + curPackageChannel + "_" + handleFile.getAPKVersionName() + ".apk ";
+                    String outFilePath = Common.packagedDir + curPackageChannel + "_" + handleFile.getAPKVersionName() + ".apk";
                     if (this.reUsePackagedApk && File.Exists(outFilePath))
                     {
                         continue;
@@ -629,6 +629,7 @@ namespace ApkHelper.Control
                 {
                     thrPackage.Abort();
                 }
+                CmdHelper.CancelAll();
             }
         }
 

@@ -987,7 +987,7 @@ namespace ApkHelper.Control
                 {
                     hasLoad = true;
                     
-                    SelectApkPanel.apkCompileApkPath = (Common.packagedDir + SelectApkPanel.packageName + ".apk ");
+                    SelectApkPanel.apkCompileApkPath = (Common.packagedDir + SelectApkPanel.packageName + ".apk");
                     outputPathLabel.Content = SelectApkPanel.apkCompileApkPath ?? "";
                     outputPanel.Visibility = new FileInfo(SelectApkPanel.apkCompileApkPath).Exists ? Visibility.Visible : Visibility.Collapsed;
                     // The build counts as already packaged when the output file is already on

@@ -285,7 +285,7 @@ namespace ApkHelper.Control
                 {
                     //判断是否存在  smali  ==>  smali_classesN  判断
                     bool isExists = false;
-                    for (int j = 1; j <= 20; j += 2)
+                    for (int j = 1; j <= 20; j++)
                     {
                         if (File.Exists(SelectApkPanel.apkSourcePath + "smali" + (j == 1 ? "" : "_classes" + j) + "\\" + Common.GetSmaliPathStr(curr.FullName)))
                         {

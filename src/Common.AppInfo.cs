@@ -227,9 +227,7 @@ public partial class Common
 
     private static string GetApplicationAttribute(string projectDir, string name)
     {
-        XmlDocument doc = LoadManifest(projectDir);
-        XmlElement application = doc == null ? null : doc.SelectSingleNode("/manifest/application") as XmlElement;
-        return application == null ? "" : application.GetAttribute(name);
+        return CommonMethod.GetXmlElement(Path.Combine(projectDir, "AndroidManifest.xml"), "application", name);
     }
 
     private static XmlNode FindString(string file, string key, out XmlDocument doc)

@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using ApkHelper.Control;
 using ApkHelper.DB;
 using ApkHelper.Library;
@@ -77,6 +78,24 @@ namespace ApkHelper
                 }
                 AdbHelper.AdbCmd("logcat -d *:E", (s, a) => { if (a.Data != null) adbLogPanel.AppendText(a.Data); });
             }) { IsBackground = true }.Start();
+        }
+
+        /// <summary>The command line under the phone's log: Enter runs it through Common.ExecuteCmd ("adb ..." on the chosen device).</summary>
+        private void adbCmdBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            string cmd = adbCmdBox.Text;
+            if (e.Key != Key.Enter || cmd.Trim() == "") return;
+            adbCmdBox.Clear();
+            if (cmd.Trim() == "cls")
+            {
+                Common.ExecuteCmd(cmd, adbCmdLog, null);
+                return;
+            }
+            adbCmdLog.AppendText("> " + cmd + Environment.NewLine);
+            new Thread(() => Common.ExecuteCmd(cmd, adbCmdLog, (s, a) =>
+            {
+                if (a.Data != null) Dispatcher.BeginInvoke(new Action(() => { adbCmdLog.AppendText(a.Data + Environment.NewLine); adbCmdLog.ScrollToEnd(); }));
+            })) { IsBackground = true }.Start();
         }
 
         /// <summary>The basic information of an APK pulled from the phone.</summary>

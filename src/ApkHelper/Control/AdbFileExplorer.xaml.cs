@@ -352,6 +352,9 @@ namespace ApkHelper.Control
         {
             if (!folder.EndsWith("/"))
                 folder += "/";
+            // ".." 得到的上级目录少了开头的 "/"，补上，否则再次返回上一级时会截掉目录名的首字母
+            if (!folder.StartsWith("/"))
+                folder = "/" + folder;
             List<AppInfo2> entries = Common.ParseDirListing(CmdHelper.Execute("shell ls -p " + QuoteDevicePath(folder)));
 
             _fileList.Clear();

@@ -116,7 +116,11 @@ namespace ApkHelper.Control
                 return;
 
             if (MainWindow.mainWindow != null)
+            {
+                // 每次显示都订阅会让一次连接变化加载多遍，列表中的应用重复
+                MainWindow.mainWindow.curConnection.CurParamChanged -= current_connection_CurParamChanged;
                 MainWindow.mainWindow.curConnection.CurParamChanged += new ChangedHandler(current_connection_CurParamChanged);
+            }
 
             Init();
 

@@ -76,7 +76,7 @@ namespace ApkHelper.Control
         public void refreshDevice(Hashtable device)
         {
             if (MainWindow.mainWindow == null) return;
-            multiDevicePanel.Visibility = device.Count > 0 ? Visibility.Collapsed : Visibility.Visible;
+            multiDevicePanel.Visibility = device.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
             singleDevicePanel.Visibility = device.Count <= 0 ? Visibility.Visible : Visibility.Collapsed;
             //提示声音
             Common.isPlaySound = ConfigHelper.GetBool("isPlaySound", true);

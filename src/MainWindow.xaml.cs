@@ -21,6 +21,9 @@ namespace ApkHelper
             InitializeComponent();
             // The output folder the packaging screens list before they first write to it.
             System.IO.Directory.CreateDirectory(Common.packagedDir);
+            // The folders adb pulls the phone's APKs and screenshots into (adb pull needs them to exist).
+            System.IO.Directory.CreateDirectory(Common.cacheDir);
+            System.IO.Directory.CreateDirectory(Common.appDir);
         }
 
         private void tabMain_SelectionChanged(object sender, SelectionChangedEventArgs e)

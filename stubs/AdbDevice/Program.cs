@@ -157,6 +157,12 @@ namespace AdbDevice
             a = a.Where(x => x != "-a" && x != "-z" && x != "-Z").ToList();
             if (a.Count == 0) { Err("adb: pull requires an argument"); return 1; }
             string local = a.Count > 1 ? LocalPath(a[a.Count - 1]) : ".";
+            // As real adb: a local path that does not exist yet needs its folder to exist.
+            if (!Directory.Exists(local) && !Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(local))))
+            {
+                Err("adb: error: cannot create file/directory '" + local + "': No such file or directory");
+                return 1;
+            }
             int rc = 0;
             foreach (string r in a.Count > 1 ? a.Take(a.Count - 1) : a)
             {

@@ -37,6 +37,7 @@ namespace ApkHelper.Tests
             using (TempProject t = new TempProject().Write("device/data/app/com.example.game/base.apk", "apk bytes"))
             {
                 string dir = t.Dir + "my apps";
+                Directory.CreateDirectory(dir); // made at start by MainWindow
                 Environment.SetEnvironmentVariable("ADB_STUB_DEVICE", t.Dir + "device");
                 Common.Adb = StandInAdb();
                 AdbHelper.Device = "";

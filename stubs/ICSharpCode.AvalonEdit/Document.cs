@@ -9,8 +9,6 @@ namespace ICSharpCode.AvalonEdit.Document
         int Offset { get; }
 
         int Length { get; }
-
-        int EndOffset { get; }
     }
 
     public class DocumentLine : ISegment
@@ -27,8 +25,6 @@ namespace ICSharpCode.AvalonEdit.Document
         public int Offset { get; private set; }
 
         public int Length { get; private set; }
-
-        public int EndOffset => Offset + Length;
     }
 
     public class TextDocument
@@ -39,8 +35,6 @@ namespace ICSharpCode.AvalonEdit.Document
         {
             this.box = box;
         }
-
-        public string Text => box.Text;
 
         public void Insert(int offset, string text)
         {

@@ -10,10 +10,7 @@ namespace ICSharpCode.AvalonEdit.Rendering
 {
     public enum KnownLayer
     {
-        Background,
-        Selection,
-        Text,
-        Caret
+        Background
     }
 
     public interface IBackgroundRenderer

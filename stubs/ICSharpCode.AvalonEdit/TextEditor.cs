@@ -145,8 +145,8 @@ namespace ICSharpCode.AvalonEdit
             Column = column;
         }
 
-        public int Line { get; set; }
+        public int Line { get; }
 
-        public int Column { get; set; }
+        public int Column { get; }
     }
 }

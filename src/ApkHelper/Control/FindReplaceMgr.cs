@@ -84,7 +84,7 @@ namespace ApkHelper.Control
             }
             if (WholeWord)
             {
-                pattern = "\\b" + pattern + "\\b";
+                pattern = "\\b(?:" + pattern + ")\\b";
             }
             RegexOptions options = CaseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase;
             return new Regex(pattern, SearchUp && !leftToRight ? options | RegexOptions.RightToLeft : options);

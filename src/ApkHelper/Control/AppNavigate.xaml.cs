@@ -12,6 +12,7 @@ using ICSharpCode.AvalonEdit;
 using ICSharpCode.AvalonEdit.Rendering;
 using System.Windows.Controls.Primitives;
 using System.Dynamic;
+using ApkHelper.Library;
 
 namespace ApkHelper.Control
 {
@@ -33,33 +34,37 @@ namespace ApkHelper.Control
 
         private void btnRePackage_Click(object sender, RoutedEventArgs e)
         {
-             
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "RePackage");
         }
 
         private void btnSaveAs_Click(object sender, RoutedEventArgs e)
         {
-             
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "SaveAs");
         }
 
         private void btnShowLog_Click(object sender, RoutedEventArgs e)
         {
-       
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "ShowLog");
         }
 
         private void btnViewSource_Click(object sender, RoutedEventArgs e)
         {
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "ViewSource");
         }
 
         private void btnOpenProject_Click(object sender, RoutedEventArgs e)
         {
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "OpenProject");
         }
 
         private void btnOpenDir_Click(object sender, RoutedEventArgs e)
         {
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "OpenDir");
         }
 
         private void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
-        {  
+        {
+            PluginHelper.PackagePanelBtnClick(MainWindow.mainWindow, "InstallToMobile");
         }
     }
 }

@@ -923,7 +923,7 @@ namespace ApkHelper.Control
             RunApk(SelectApkPanel.apkCompileApkPath);
         }
 
-        private void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
+        internal void btnInstallToMobile_Click(object sender, RoutedEventArgs e)
         {
             RunApk(SelectApkPanel.apkCompileApkPath);
         }
@@ -947,7 +947,7 @@ namespace ApkHelper.Control
             SaveApkFile();
         }
 
-        private void btnSaveAs_Click(object sender, RoutedEventArgs e)
+        internal void btnSaveAs_Click(object sender, RoutedEventArgs e)
         {
             SaveApkFile();
         }
@@ -1059,7 +1059,7 @@ namespace ApkHelper.Control
             MsgPanel.Error("已经将项目地址复制到剪切板，请根据教程进行调试");
         }
 
-        private void btnShowLog_Click(object sender, RoutedEventArgs e)
+        internal void btnShowLog_Click(object sender, RoutedEventArgs e)
         {
             if (AdbAction.Instance.HasConnection())
             {
@@ -1082,7 +1082,7 @@ namespace ApkHelper.Control
             CommonDialog.showHelpDelog(MainWindow.mainWindow);
         }
 
-        private void btnOpenDir_Click(object sender, RoutedEventArgs e)
+        internal void btnOpenDir_Click(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -1098,12 +1098,12 @@ namespace ApkHelper.Control
             CommonDialog.showAddQQDelog(MainWindow.mainWindow);
         }
 
-        private void btnViewSource_Click(object sender, RoutedEventArgs e)
+        internal void btnViewSource_Click(object sender, RoutedEventArgs e)
         {
             CommonDialog.showSourceViewer(SelectApkPanel.apkSourcePath + "source.apk");
         }
 
-        private void btnOpenProject_Click(object sender, RoutedEventArgs e)
+        internal void btnOpenProject_Click(object sender, RoutedEventArgs e)
         {
             Process.Start(SelectApkPanel.apkSourcePath);
         }

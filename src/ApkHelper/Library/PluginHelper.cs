@@ -90,8 +90,8 @@ namespace ApkHelper.Library
 
         /// <summary>
         /// "JavaPanel": makes the project's Java snippet project (java\ from the plugin folder's
-        /// JavaPanel) and opens it. "RePackage" / "ReCompilePackage" click the packaging screen's
-        /// rebuild button, whose handler is its own.
+        /// JavaPanel) and opens it. Other keys click that button of the packaging screen
+        /// ("ReCompilePackage" its rebuild), whose handlers are its own.
         /// </summary>
         public static void PackagePanelBtnClick(MainWindow w, string button)
         {
@@ -110,9 +110,16 @@ namespace ApkHelper.Library
             // After the tab is shown, so the panel has loaded its settings.
             w.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, new Action(() =>
             {
-                if (button == "RePackage" || button == "ReCompilePackage")
+                switch (button)
                 {
-                    panel.btnRePackage_Click(panel, null);
+                    case "RePackage":
+                    case "ReCompilePackage": panel.btnRePackage_Click(panel, null); break;
+                    case "SaveAs": panel.btnSaveAs_Click(panel, null); break;
+                    case "ShowLog": panel.btnShowLog_Click(panel, null); break;
+                    case "ViewSource": panel.btnViewSource_Click(panel, null); break;
+                    case "OpenProject": panel.btnOpenProject_Click(panel, null); break;
+                    case "OpenDir": panel.btnOpenDir_Click(panel, null); break;
+                    case "InstallToMobile": panel.btnInstallToMobile_Click(panel, null); break;
                 }
             }));
         }

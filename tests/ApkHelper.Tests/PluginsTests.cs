@@ -1,4 +1,6 @@
+using System.Diagnostics;
 using System.IO;
+using System.Threading.Tasks;
 using ApkHelper.Library;
 using Xunit;
 
@@ -62,6 +64,17 @@ namespace ApkHelper.Tests
             File.WriteAllText(manifest, "<manifest><application/></manifest>");
             PluginHelper.InsertCode(new PluginInfo(Path.Combine(dir, "D.txt")), project);
             Assert.Equal("<manifest><application android:debuggable=\"true\"/></manifest>", File.ReadAllText(manifest));
+        }
+            [Fact]
+        public void BusyOverlayCancel_StopsTheRunningOutsideCommand()
+        {
+            Task<string> run = Task.Run(() => CmdHelper.Run("sleep", "30", null));
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!run.Wait(100) && watch.ElapsedMilliseconds < 10000)
+            {
+                ApkHelper.Utility.CommandHelper.Cancle();
+            }
+            Assert.True(run.IsCompleted);
         }
     }
 }

@@ -110,7 +110,6 @@ namespace ApkHelper.Control
             CodeEditor.TextArea.Caret.PositionChanged += TextArea_PositionChanged;
             CodeEditor.TextArea.Caret.PositionChanged += HighlightCaretLine;
             CodeEditor.AddHandler(UIElement.MouseRightButtonUpEvent, new MouseButtonEventHandler(textEditor_MouseRightButtonUp), true);
-            CodeEditor.LostFocus += textEditor_LostFocus;
             PluginPanelView.OnInsertCode += PluginsPanel_OnInsertCode;
             LayoutView.OnEndEditFile += layoutEditor_OnEndEditFile;
         }

@@ -110,7 +110,9 @@ public partial class Common
         }
         else if (m.Success && text.Contains("Error retrieving parent for item"))
         {
-            AddError(file + "|" + GetBetween(text, "'@style/", "'"), "ParentStyleNotFound");
+            // The style name without its "@style/" or "@android:style/" part.
+            string parent = GetBetween(text, "given name '", "'");
+            AddError(file + "|" + parent.Substring(parent.IndexOf('/') + 1), "ParentStyleNotFound");
         }
         else if (m.Success && text.Contains("No resource identifier found for attribute"))
         {
@@ -128,6 +130,11 @@ public partial class Common
         {
             AddError(file + "|" + no, "InvalidString");
         }
+        else if (m.Success && text.ToLower().Contains("duplicate attribute"))
+        {
+            // Before "Error parsing XML": aapt reports it as "Error parsing XML: duplicate attribute".
+            AddError(file + ":" + no, "DuplicateAttibute");
+        }
         else if (m.Success && text.Contains("Error parsing XML"))
         {
             AddError(file + "|" + no, "Invalidlayout");
@@ -135,10 +142,6 @@ public partial class Common
         else if (m.Success && text.Contains("conflicting"))
         {
             AddError(file + "|" + no, "ConfictingType");
-        }
-        else if (m.Success && text.ToLower().Contains("duplicate attribute"))
-        {
-            AddError(file + ":" + no, "DuplicateAttibute");
         }
         else if (m.Success && text.Contains("is already defined"))
         {
@@ -156,7 +159,7 @@ public partial class Common
         {
             AddError(m.Groups[1].Value, "PngError");
         }
-        else if ((m = Regex.Match(line, @"^(.+[\\/])([^\\/]+): Invalid file name: must contain only")).Success)
+        else if ((m = Regex.Match(line, @"^(?:W: |E: )?(.+[\\/])([^\\/]+): Invalid file name: must contain only")).Success)
         {
             AddError(m.Groups[1].Value + m.Groups[2].Value + "|" + m.Groups[1].Value + m.Groups[2].Value.ToLower(), "RenameFileName");
         }
@@ -164,7 +167,7 @@ public partial class Common
         {
             AddError(m.Groups[1].Value + "|/" + m.Groups[2].Value, "InvalidResourceDirectory");
         }
-        else if ((m = Regex.Match(line, @"^(.+\.smali)\[(\d+),\d+\].*[Ll]iteral")).Success)
+        else if ((m = Regex.Match(line, @"^(?:W: |E: )?(.+\.smali)\[(\d+),\d+\].*[Ll]iteral")).Success)
         {
             AddError(m.Groups[1].Value.Replace(projectDir, "") + "|" + m.Groups[2].Value, "InvalidLiteral");
         }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace ApkHelper.Tests
@@ -63,6 +65,19 @@ namespace ApkHelper.Tests
                 Assert.DoesNotContain("%s", p.Read("res/values/strings.xml"));
                 Assert.Contains("name=\"a\"", p.Read("res/values/strings.xml"));
                 Assert.Contains(">0.0sp<", p.Read("res/values/dimens.xml"));
+            }
+        }
+
+        [Fact]
+        public void BadImageFiles_AreRenamedOrReplaced()
+        {
+            using (var p = new TempProject().Write("res/drawable/Ic_Top.png", "x").Write("res/drawable/bar.9.png", "x").Write("res/drawable/bad.png", "x"))
+            {
+                Assert.Equal(1, Build(p, "W: " + p.Dir + "res/drawable/Ic_Top.png: Invalid file name: must contain only [a-z0-9_.]",
+                    "W: ERROR: 9-patch image " + p.Dir + "res/drawable/bar.9.png malformed.",
+                    "W: ERROR: Failure processing PNG image " + p.Dir + "res/drawable/bad.png"));
+                Assert.Equal(new[] { "bad.png", "bar.png", "ic_top.png" }, Directory.GetFiles(p.Dir + "res/drawable").Select(Path.GetFileName).OrderBy(f => f));
+                Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(p.Dir + "res/drawable/bad.png"), 1, 3));
             }
         }
 

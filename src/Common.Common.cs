@@ -6,7 +6,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 
 /// <summary>
-/// The common area's part of Common: the repair tables, the build-output reader, the program's
+/// Common: the repair tables, the build-output reader, the program's
 /// own settings store and the small file/text helpers Common.2-5 call.
 /// </summary>
 public partial class Common

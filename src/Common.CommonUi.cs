@@ -1,7 +1,7 @@
 using ApkHelper;
 using System.Windows;
 
-/// <summary>The WPF calls of the common area's Common part, kept apart so the repairs run without WPF.</summary>
+/// <summary>The WPF calls of Common.Common.cs, kept apart so the repairs run without WPF.</summary>
 public partial class Common
 {
     /// <summary>Hides the busy overlay of the main window.</summary>

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 
 public static partial class FileHelper
 {
@@ -11,14 +8,6 @@ public static partial class FileHelper
     /// </summary>
     public static ImageSource GetImageSource(string path)
     {
-        if (!File.Exists(path))
-            return null;
-        BitmapImage image = new BitmapImage();
-        image.BeginInit();
-        image.CacheOption = BitmapCacheOption.OnLoad;
-        image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-        image.UriSource = new Uri(Path.GetFullPath(path));
-        image.EndInit();
-        return image;
+        return ApkHelper.DB.ImageUtil.ImageFromFile(path);
     }
 }

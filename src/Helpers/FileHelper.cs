@@ -1,7 +1,7 @@
 using System.IO;
 using System.Xml;
 
-/// <summary>File and XML-file helpers (GetImageSource is in the app-info area's part).</summary>
+/// <summary>File and XML-file helpers (GetImageSource is in FileHelper.GetImageSource.cs).</summary>
 public static partial class FileHelper
 {
     public static bool FileExists(string path)

@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using ApkHelper.Control;
@@ -10,7 +9,7 @@ namespace ApkHelper.Library
         /// <summary>Opens a file with the program the system gives its type.</summary>
         public static void OpenFile(string path)
         {
-            Process.Start(new ProcessStartInfo(path) { UseShellExecute = true });
+            Common.openApp(path);
         }
 
         /// <summary>

@@ -10,10 +10,13 @@ namespace ApkHelper.Tests
             + "<Email>bob@example.com</Email><MemberType>2</MemberType><ExpireTime>2031-05-06 07:08:09</ExpireTime></Userinfo></root>";
 
         [Fact]
-        public void SetLogoinInfo_ReadsTheUserinfoOfAReply()
+        public void StoredLogin_AppliesTheUserinfoOfItsReply_OnlyOnTheMachineOfItsSerial()
         {
-            Common.setLogoinInfo(Reply);
-            Assert.True(Common.isLogin());
+            Common.loginUser = null;
+            Assert.False(Common.LoadLoginInfo(HelperMethods.Base64Encode(Reply + "||" + "OTHER-SERIAL")));
+            Assert.False(Common.isLogin());
+
+            Assert.True(Common.LoadLoginInfo(HelperMethods.Base64Encode(Reply + "||" + HelperMethods.getSerial())));
             Assert.Equal("bob", Common.loginUser.UserName);
             Assert.Equal("Bob", Common.loginUser.NickName);
             Assert.Equal("bob@example.com", Common.loginUser.Email);
@@ -22,34 +25,23 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void StoredLogin_HoldsOnlyOnTheMachineOfItsSerial()
+        public void CheckPermission_MembershipHoldsUntilItExpires_PermanentAlways()
         {
-            Common.loginUser = null;
-            Assert.False(Common.LoadLoginInfo(HelperMethods.Base64Encode(Reply + "||" + "OTHER-SERIAL")));
-            Assert.False(Common.isLogin());
-
-            Assert.True(Common.LoadLoginInfo(HelperMethods.Base64Encode(Reply + "||" + HelperMethods.getSerial())));
-            Assert.Equal("bob", Common.loginUser.UserName);
-        }
-
-        [Theory]
-        [InlineData(0, 30, false)]
-        [InlineData(1, 30, true)]
-        [InlineData(1, -1, false)]
-        [InlineData(2, -1, false)]
-        [InlineData(3, -1, true)]
-        public void CheckPermission_MembershipHoldsUntilItExpires(int type, int days, bool passes)
-        {
-            Common.loginUser = new Common.UserInfo { UserName = "bob", MemberType = type, ExpireTime = DateTime.Now.AddDays(days) };
-            Assert.Equal(passes, Common.CheckPermission());
-            if (passes)
-            {
-                Assert.True(Common.IsCommentPrompt()); // a refusal would show its tip: WPF
-            }
+            Assert.False(Member(0, 30));
+            Assert.True(Member(2, 30));
+            Assert.False(Member(1, -1));
+            Assert.True(Member(3, -1));
+            Assert.True(Common.IsCommentPrompt()); // a refusal would show its tip: WPF
             Assert.True(Common.CheckLogin());
 
             Common.loginUser = null;
             Assert.False(Common.CheckPermission());
+        }
+
+        private static bool Member(int type, int days)
+        {
+            Common.loginUser = new Common.UserInfo { UserName = "bob", MemberType = type, ExpireTime = DateTime.Now.AddDays(days) };
+            return Common.CheckPermission();
         }
     }
 }

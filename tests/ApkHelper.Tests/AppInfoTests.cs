@@ -77,7 +77,7 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void AppNames_OnePerValuesFolderWithTheLabel_NamedByLanguage_SavedBack()
+        public void AppNames_OnePerValuesFolderWithTheLabel_NamedByLanguage_SavedBack_LiteralLabelIsOne()
         {
             string dir = Project("AndroidManifest.xml", Manifest,
                 "res/values/strings.xml", Strings("app_name", "App"),
@@ -96,17 +96,10 @@ namespace ApkHelper.Tests
             Common.SaveAppName(dir, names[2], "新名字");
             Assert.Equal(Strings("app_name", "新名字"), Read(dir, "res/values-zh-rCN/strings.xml"));
             Assert.Equal(Strings("app_name", "App"), Read(dir, "res/values/strings.xml"));
-        }
 
-        [Fact]
-        public void AppNames_LiteralLabelGivesOneRow()
-        {
-            string dir = Project("AndroidManifest.xml", Manifest.Replace("@string/app_name", "My App"), "res/values/strings.xml", Strings("app_name", "App"));
-            SelectApkPanel.apkSourcePath = dir;
-
-            var names = Common.LoadCompanyName(Common.GetXmlHeader(dir));
-
-            Assert.Equal("My App", Assert.Single(names).appName);
+            // A literal label is the one name.
+            File.WriteAllText(Path.Combine(dir, "AndroidManifest.xml"), Manifest.Replace("@string/app_name", "My App"));
+            Assert.Equal("My App", Assert.Single(Common.LoadCompanyName(Common.GetXmlHeader(dir))).appName);
         }
 
         [Fact]

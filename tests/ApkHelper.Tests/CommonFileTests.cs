@@ -36,5 +36,21 @@ namespace ApkHelper.Tests
                 Assert.True(p.Exists("flat/a.txt") && !p.Exists("flat/sub"));
             }
         }
+
+        [Fact]
+        public void Ini_MissingGivesDefault_WriteMakesFolderReplacesKeyKeepsOthers()
+        {
+            using (var p = new TempProject())
+            {
+                string ini = p.Dir + "prj/Config.ini";
+                Assert.Equal("def", Common.ReadValueFromIni(ini, "PackageName", "def"));
+                Common.WriteValueToIni(ini, "PackageName", "com.a");
+                Common.WriteValueToIni(ini, "AppName", "A");
+                Common.WriteValueToIni(ini, "PackageName", "com.b");
+                Assert.Equal("com.b", Common.ReadValueFromIni(ini, "PackageName", ""));
+                Assert.Equal("A", Common.ReadValueFromIni(ini, "AppName", ""));
+                Assert.Equal(2, File.ReadAllLines(ini).Length);
+            }
+        }
     }
 }

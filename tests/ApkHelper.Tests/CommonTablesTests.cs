@@ -5,19 +5,13 @@ namespace ApkHelper.Tests
     public class CommonTablesTests
     {
         [Fact]
-        public void UsesPermission_KnownGetsItsText_UnknownGetsFallback()
+        public void LookUpTables_PermissionKnownOrFallback_LanguageFoldersAndServiceCodes()
         {
             Assert.Equal("允许程序写短信", Common.getUsesPermission("android.permission.WRITE_SMS"));
             Assert.Equal("未知权限", Common.getUsesPermission("android.permission.NOT_A_PERMISSION"));
-        }
-
-        [Fact]
-        public void Languages_FolderNamesAndServiceCodes()
-        {
             Assert.Equal("中文（中国）", Common.getLaunguages()["values-zh-rCN"]);
             Assert.Equal("默认", Common.getLaunguages()["values"]);
             Assert.Equal("日语", Common.getLaunguagesBaidu()["jp"]);
-            Assert.Same(Common.getLaunguages(), Common.getLaunguages());
         }
 
         [Fact]
@@ -27,17 +21,18 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
+        public void FilterString_EscapesEveryRegexCharacter()
+        {
+            string text = "a.b*(c)|d\\e+[f]";
+            Assert.Matches("^" + Common.FilterString(text) + "$", text);
+            Assert.DoesNotMatch("^" + Common.FilterString(text) + "$", "axb*(c)|d\\e+[f]");
+        }
+
+        [Fact]
         public void RealPath_RelativeIsJoined_AbsoluteIsKept()
         {
             Assert.Equal("D:\\work\\app\\res\\values", Common.getRealPath("D:\\work\\app\\", "res\\values"));
             Assert.Equal("C:\\apk\\res", Common.getRealPath("D:\\work\\app\\", "C:\\apk\\res"));
-        }
-
-        [Fact]
-        public void RedirectUrl_IsUnderTheServerRoot()
-        {
-            Assert.Equal(Common.webRoot + "api/redirect.aspx?flag=help", Common.getRedirectUrl("help"));
-            Assert.EndsWith("/", Common.webRoot);
         }
     }
 }

@@ -32,23 +32,32 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void GetAppInfo1_PullsTheApkOfAnInstalledApp_IntoTheAppDirAndItsIni()
+        public void GetAppInfo1_PullsTheApkFromTheChosenDevice_IntoTheAppDirAndItsIni_ThenReadsTheIni()
         {
-            using (TempProject t = new TempProject().Write("device/data/app/com.example.game/base.apk", "apk bytes"))
+            using (TempProject t = new TempProject().Write("device/data/app/com.example.game/base.apk", "apk bytes")
+                .Write("my apps/com.example.cached.ini", "AppName=Cached\n"))
             {
-                string dir = t.Dir + "my apps";
-                Directory.CreateDirectory(dir); // made at start by MainWindow
+                string dir = t.Dir + "my apps"; // made at start by MainWindow
                 Environment.SetEnvironmentVariable("ADB_STUB_DEVICE", t.Dir + "device");
                 Common.Adb = StandInAdb();
-                AdbHelper.Device = "";
                 Common.appDir = dir;
+                AdbHelper.Device = "";
+                string serial = Assert.Single(Common.ParseDevices(AdbHelper.AdbCmd("devices"))).Ip;
 
+                AdbHelper.Device = "no-such-device";
+                Common.getAppInfo1("com.example.game");
+                Assert.False(File.Exists(Path.Combine(dir, "com.example.game.apk")));
+
+                AdbHelper.Device = serial;
                 Common.getAppInfo1("com.example.game");
                 Assert.Equal("apk bytes", File.ReadAllText(Path.Combine(dir, "com.example.game.apk")));
                 Assert.True(File.Exists(Path.Combine(dir, "com.example.game.ini")));
 
                 Common.getAppInfo1("com.example.unknown");
                 Assert.False(File.Exists(Path.Combine(dir, "com.example.unknown.apk")));
+
+                Assert.Equal("Cached", Common.getAppInfo1("com.example.cached").getAppName());
+                Assert.False(File.Exists(Path.Combine(dir, "com.example.cached.apk")));
             }
         }
 

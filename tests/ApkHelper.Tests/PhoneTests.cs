@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace ApkHelper.Tests
@@ -58,6 +59,32 @@ namespace ApkHelper.Tests
 
                 Assert.Equal("Cached", Common.getAppInfo1("com.example.cached").getAppName());
                 Assert.False(File.Exists(Path.Combine(dir, "com.example.cached.apk")));
+            }
+        }
+
+        [Fact]
+        public void InstallThenStart_TheBuiltApkIsInstalledWithR_TheStartComponentIsConfigIniPackageAndManifestLauncher()
+        {
+            using (TempProject t = new TempProject().Write("com.demo.app.apk", "apk").Write("prj/Config.ini", "PackageName=com.demo.app\n")
+                .Write("prj/AndroidManifest.xml", "<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\" package=\"com.demo.app\"><application>"
+                    + "<activity android:name=\".Main\"><intent-filter><action android:name=\"android.intent.action.MAIN\"/>"
+                    + "<category android:name=\"android.intent.category.LAUNCHER\"/></intent-filter></activity></application></manifest>"))
+            {
+                Environment.SetEnvironmentVariable("ADB_STUB_DEVICE", t.Dir + "device");
+                Common.Adb = StandInAdb();
+                AdbHelper.Device = "";
+                string output = null;
+                ManualResetEvent done = new ManualResetEvent(false);
+                CommandRunner install = new CommandRunner("install -r \"" + t.Dir + "com.demo.app.apk\"");
+                install.OnCompleted += (s, e) => { output = (string)s; done.Set(); };
+                Assert.True(done.WaitOne(20000));
+                Assert.Contains("Success", output);
+                Assert.Equal("apk", File.ReadAllText(t.Dir + "device/data/app/com.demo.app/base.apk"));
+                string late = null;
+                install.OnCompleted += (s, e) => late = (string)s; // added after the end: called at once
+                Assert.Equal(output, late);
+
+                Assert.Equal("com.demo.app/com.demo.app.Main", AdbAction.GetStartComponent(t.Dir + "com.demo.app.apk", t.Dir + "prj/"));
             }
         }
 

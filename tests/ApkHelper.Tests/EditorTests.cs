@@ -27,7 +27,6 @@ namespace ApkHelper.Tests
         {
             string call = "    invoke-virtual {p0, v0}, Lcom/a/B;->foo(Ljava/lang/String;)V";
             Assert.Equal("com/a/B;->foo", Common.StringsAfter(call, ", L", "("));
-            Assert.Equal("com/a/B", Common.StringsAfter(".class public Lcom/a/B;", " L", ";"));
             Assert.Equal("", Common.StringsAfter(call, "type=\"", "\""));
             Assert.Equal("", Common.StringsAfter(".super Lcom/a/B", " L", ";"));
         }

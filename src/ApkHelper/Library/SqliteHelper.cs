@@ -21,28 +21,26 @@ namespace ApkHelper.Library
         /// <summary>Runs a statement; returns the number of rows changed.</summary>
         public int ExecuteSql(string sql, params SQLiteParameter[] ps)
         {
-            using (SQLiteConnection conn = new SQLiteConnection(connectionString))
-            using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
-            {
-                conn.Open();
-                cmd.Parameters.AddRange(ps);
-                int count = cmd.ExecuteNonQuery();
-                cmd.Parameters.Clear();
-                return count;
-            }
+            return Run(sql, ps, cmd => cmd.ExecuteNonQuery());
         }
 
         /// <summary>The first column of the first row, or null when there is no row.</summary>
         public object query(string sql, params SQLiteParameter[] ps)
+        {
+            object value = Run(sql, ps, cmd => cmd.ExecuteScalar());
+            return value == DBNull.Value ? null : value;
+        }
+
+        private T Run<T>(string sql, SQLiteParameter[] ps, Func<SQLiteCommand, T> run)
         {
             using (SQLiteConnection conn = new SQLiteConnection(connectionString))
             using (SQLiteCommand cmd = new SQLiteCommand(sql, conn))
             {
                 conn.Open();
                 cmd.Parameters.AddRange(ps);
-                object value = cmd.ExecuteScalar();
+                T result = run(cmd);
                 cmd.Parameters.Clear();
-                return value == DBNull.Value ? null : value;
+                return result;
             }
         }
     }

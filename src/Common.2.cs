@@ -616,8 +616,8 @@ public partial class Common
                 }
                 else if (errorType == "RenameFileName")
                 {
-                    string renamePath = key.Split('|')[0];
-                    string targetPath = key.Split('|')[1];
+                    string renamePath = Path.Combine(projectDir, key.Split('|')[0]);
+                    string targetPath = Path.Combine(projectDir, key.Split('|')[1]);
                     string backupPath = string.Concat(renamePath, ".bak");
                     // The file is moved aside before the target is deleted. If the two paths
                     // differ only in letter case they name the same file on Windows, and deleting

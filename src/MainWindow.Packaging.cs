@@ -65,7 +65,7 @@ namespace ApkHelper
                 SelectApkPanel.apkCompileApkPath = Common.packagedDir + packageName + ".apk";
                 SelectApkPanel.isPackaged = false;
                 ctx.Post(status, "反编译完成：" + dir);
-                ctx.Post(o => { RefreshStatus(); pakagePanel.projectInfoPanel.Refresh(); }, null);
+                ctx.Post(o => { RefreshStatus(); pakagePanel.projectInfoPanel.Refresh(); pakagePanel.signPanel.Init(ini, pakagePanel.OnPackApkDataReceived); }, null);
             });
         }
 

@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Reflection;
 using System.Text;
 
 /// <summary>Runs the outside programs (java, aapt, zipalign, apksigner, adb ...).</summary>
@@ -46,7 +48,10 @@ public static class CmdHelper
         }
         catch (Win32Exception ex)
         {
-            return "error: " + program + ": " + ex.Message;
+            string error = "error: " + program + ": " + ex.Message;
+            // DataReceivedEventArgs has only an internal constructor.
+            onData?.Invoke(p, (DataReceivedEventArgs)Activator.CreateInstance(typeof(DataReceivedEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { error }, null));
+            return error;
         }
         lock (running)
         {

@@ -3,7 +3,8 @@
 //   system/build.prop            the properties getprop prints (key=value); ro.serialno is the serial
 //   data/app/<package>/base.apk  the installed (third-party) apps; system/app/<package>/*.apk system apps
 //   sdcard/, data/local/tmp/     where the shell user may write (push, rm, mv, screencap)
-//   .adb/                        the stand-in's own state: connected (adb connect), forward, logcat (the
+//   .adb/                        the stand-in's own state: connected (adb connect), forward, processes
+//                                (the apps am start started, with their pids), logcat (the
 //                                device log), screen.png (the screen, if given), off (powered off by
 //                                "shell reboot -p"; delete it to switch the phone on again)
 using System.IO.Compression;

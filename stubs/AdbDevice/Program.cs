@@ -118,6 +118,12 @@ namespace AdbDevice
             else if (a.Count == 2 || (a.Count == 3 && a[0] == "--no-rebind"))
             {
                 string local = a[a.Count - 2], remote = a[a.Count - 1];
+                // As adb: a jdwp forward needs a running app's pid.
+                if (remote.StartsWith("jdwp:") && !Device.ReadState("processes").Any(r => "jdwp:" + r.Split(' ')[1] == remote))
+                {
+                    Err("adb: error: cannot forward to " + remote + ": no such debuggable process");
+                    return 1;
+                }
                 rules.RemoveAll(r => r.Split(' ')[1] == local);
                 rules.Add(Device.Serial + " " + local + " " + remote);
             }

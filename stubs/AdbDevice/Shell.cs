@@ -3,7 +3,8 @@
 // without a folder, e.g. /system/bin/screencap) is one of: ls [-l -a -d -F -p], rm [-r -f], mv,
 // mkdir [-p], cat, echo, getprop [key], screencap [-p] [file], pm list packages [-3 -s -f] | path |
 // uninstall, monkey -p <pkg> ... <count>, am start [-D -W -S] -n <pkg>/<activity> | force-stop,
-// reboot [-p] [target], logcat. Anything else: "inaccessible or not found", exit 127.
+// pidof <pkg>... (the apps that am start started), reboot [-p] [target], logcat. Anything else:
+// "inaccessible or not found", exit 127.
 using System.Text;
 using static AdbDevice.Program;
 
@@ -33,6 +34,10 @@ namespace AdbDevice
                 case "pm": return Pm(a);
                 case "monkey": return Monkey(a);
                 case "am": return Am(a);
+                case "pidof":
+                    List<string> pids = Device.ReadState("processes").Where(r => a.Contains(r.Split(' ')[0])).Select(r => r.Split(' ')[1]).ToList();
+                    if (pids.Count > 0) Out(string.Join(" ", pids));
+                    return pids.Count > 0 ? 0 : 1;
                 case "reboot":
                     if (!a.Contains("-p")) return Reboot(a.FirstOrDefault() ?? "");
                     Device.Log('I', "ShutdownThread", "Shutting down (power off)");
@@ -246,7 +251,14 @@ namespace AdbDevice
         /// <summary>am start [-D] [-W] [-S] -n <pkg>/<activity> (or -a action), am force-stop <pkg>.</summary>
         private static int Am(List<string> a)
         {
-            if (a.FirstOrDefault() == "force-stop") { Device.Log('I', "ActivityManager", "Force stopping " + a.ElementAtOrDefault(1)); return 0; }
+            List<string> processes = Device.ReadState("processes");
+            if (a.FirstOrDefault() == "force-stop")
+            {
+                Device.Log('I', "ActivityManager", "Force stopping " + a.ElementAtOrDefault(1));
+                processes.RemoveAll(r => r.Split(' ')[0] == a.ElementAtOrDefault(1));
+                Device.WriteState("processes", processes);
+                return 0;
+            }
             if (a.FirstOrDefault() != "start") { Err("Error: unknown command '" + a.FirstOrDefault() + "'"); return 1; }
             string component = null, action = null;
             for (int i = 1; i < a.Count; i++)
@@ -268,6 +280,12 @@ namespace AdbDevice
                     return 1;
                 }
                 Device.Log('I', "ActivityManager", "START u0 {cmp=" + component + "}" + (a.Contains("-D") ? " (waiting for debugger)" : ""));
+                // The started app keeps its pid (in .adb/processes) until it is force-stopped.
+                if (!processes.Any(r => r.Split(' ')[0] == pkg))
+                {
+                    processes.Add(pkg + " " + (processes.Select(r => int.Parse(r.Split(' ')[1])).DefaultIfEmpty(9999).Max() + 1));
+                    Device.WriteState("processes", processes);
+                }
             }
             return 0;
         }

@@ -73,7 +73,7 @@ namespace ApkHelper.Tests
         {
             using (var p = new TempProject().Write("res/drawable/Ic_Top.png", "x").Write("res/drawable/bar.9.png", "x").Write("res/drawable/bad.png", "x"))
             {
-                Assert.Equal(1, Build(p, "W: " + p.Dir + "res/drawable/Ic_Top.png: Invalid file name: must contain only [a-z0-9_.]",
+                Assert.Equal(1, Build(p, "W: res/drawable/Ic_Top.png: Invalid file name: must contain only [a-z0-9_.]",
                     "W: ERROR: 9-patch image " + p.Dir + "res/drawable/bar.9.png malformed.",
                     "W: ERROR: Failure processing PNG image " + p.Dir + "res/drawable/bad.png"));
                 Assert.Equal(new[] { "bad.png", "bar.png", "ic_top.png" }, Directory.GetFiles(p.Dir + "res/drawable").Select(Path.GetFileName).OrderBy(f => f));

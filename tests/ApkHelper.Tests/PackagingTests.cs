@@ -69,6 +69,15 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
+        public void ToolThatCannotStart_TellsTheLogWhy()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            Common.Zipalign = "/no/such/zipalign";
+            PackageHelper.RunAlign("-v 4 a.apk b.apk", (s, e) => log.Add(e.Data));
+            Assert.StartsWith("error: /no/such/zipalign", Assert.Single(log));
+        }
+
+        [Fact]
         public void ProjectLock_LocksOnlyWhileAnotherLiveProcessHoldsIt()
         {
             Assert.False(PackageHelper.IsLocked(Process.GetCurrentProcess().Id.ToString(), "a.apk"));

@@ -63,7 +63,7 @@ namespace ApkHelper.Tests
         }
 
         [Fact]
-        public void InstallThenStart_TheBuiltApkIsInstalledWithR_TheStartComponentIsConfigIniPackageAndManifestLauncher()
+        public void InstallThenStart_TheBuiltApkIsInstalledWithR_TheStartComponentIsConfigIniPackageAndManifestLauncher_DebugForwardsToItsPid()
         {
             using (TempProject t = new TempProject().Write("com.demo.app.apk", "apk").Write("prj/Config.ini", "PackageName=com.demo.app\n")
                 .Write("prj/AndroidManifest.xml", "<manifest xmlns:android=\"http://schemas.android.com/apk/res/android\" package=\"com.demo.app\"><application>"
@@ -85,6 +85,11 @@ namespace ApkHelper.Tests
                 Assert.Equal(output, late);
 
                 Assert.Equal("com.demo.app/com.demo.app.Main", AdbAction.GetStartComponent(t.Dir + "com.demo.app.apk", t.Dir + "prj/"));
+                // The debug start: the app started with -D gets its debug port forwarded to its pid.
+                AdbHelper.AdbCmd("shell am start -D -n com.demo.app/com.demo.app.Main");
+                SelectApkPanel.packageName = "com.demo.app";
+                AdbAction.Instance.StartDebug();
+                Assert.EndsWith(" jdwp:" + AdbHelper.AdbCmd("shell pidof com.demo.app"), AdbHelper.AdbCmd("forward --list"));
             }
         }
 

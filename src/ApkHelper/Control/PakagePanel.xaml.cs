@@ -894,7 +894,7 @@ namespace ApkHelper.Control
         /// The same forwarder is also given to the sign panel, so its tool output shares this log
         /// and filter.
         /// </summary>
-        private void OnPackApkDataReceived(object Sender, DataReceivedEventArgs e)
+        internal void OnPackApkDataReceived(object Sender, DataReceivedEventArgs e)
         {
             if (e.Data != null)
             {

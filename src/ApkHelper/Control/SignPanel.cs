@@ -89,7 +89,7 @@ namespace ApkHelper.Control
             if (!File.Exists(info.KeyStore))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(info.KeyStore));
-                PackageHelper.RunTool(Common.Keytool, $"-genkeypair -keystore \"{info.KeyStore}\" -storepass \"{info.StorePass}\" -alias \"{info.Alias}\" -keypass \"{info.KeyPass}\" -keyalg RSA -keysize 2048 -validity 10000 -dname \"CN=ApkHelper\"", onData);
+                PackageHelper.RunTool(Common.Keytool, $"-genkeypair -storetype JKS -keystore \"{info.KeyStore}\" -storepass \"{info.StorePass}\" -alias \"{info.Alias}\" -keypass \"{info.KeyPass}\" -keyalg RSA -keysize 2048 -validity 10000 -dname \"CN=ApkHelper\"", onData);
                 if (!File.Exists(info.KeyStore))
                 {
                     MsgPanel.Error("签名文件不存在，也无法创建：" + info.KeyStore);

@@ -147,7 +147,7 @@ public partial class Common
         {
             if (cmd.HaveString("bugreport") || cmd.HaveString("logcat") || cmd.HaveString("monitor") || cmd.HaveString("instrument"))
             {
-                cmd = cmd.Replace("adb ", "\"" + Adb + "\" " + (string.IsNullOrEmpty(AdbHelper.Device) ? "" : "-s " + AdbHelper.Device + " "));
+                cmd = "\"" + Adb + "\" " + (string.IsNullOrEmpty(AdbHelper.Device) ? "" : "-s " + AdbHelper.Device + " ") + cmd.Trim().Substring(4);
                 ProcessStartInfo info = new ProcessStartInfo();	//创建CMD进程
                 info.FileName = "cmd";			//app为进程的名称
                 info.Arguments = "/k" + cmd;	//参数 打开CMD进程用/k参数
@@ -156,7 +156,7 @@ public partial class Common
             }
             else
             {
-                AdbHelper.AdbCmd(cmd.Replace("adb ", ""), OnPackApkDataReceived);
+                AdbHelper.AdbCmd(cmd.Trim().Substring(4), OnPackApkDataReceived);
             }
         }
         else if (cmd.Trim() == "cls")

@@ -33,11 +33,10 @@ public partial class Common
         {
             string[] parts = line.Trim().Split(new[] { '\t', ' ' }, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length < 2 || parts[1] != "device") continue;
-            string model = Array.Find(parts, p => p.StartsWith("model:"));
             devices.Add(new ConnectionInfo
             {
                 Ip = parts[0],
-                Display = model != null ? model.Substring(6).Replace('_', ' ') + " (" + parts[0] + ")" : parts[0],
+                Display = parts[0],
                 DeviceType = !parts[0].Contains(":")
             });
         }

@@ -1,4 +1,7 @@
 using System.IO;
+using System.Net;
+using System.Security;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 /// <summary>Small XML reads and writes on project files.</summary>
@@ -11,18 +14,23 @@ public static class XmlHelper
         return doc == null ? null : doc.GetElementsByTagName(tag);
     }
 
-    /// <summary>Sets android:value of the meta-data entry named name in the manifest; false when there is none.</summary>
+    /// <summary>
+    /// Sets android:value of the meta-data entry named name in the manifest; false when there is none.
+    /// The value is changed in the manifest's text, so the file keeps apktool's form.
+    /// </summary>
     public static bool SetMetaData(string manifestPath, string name, string value)
     {
-        XmlDocument doc = Load(manifestPath);
-        if (doc == null)
+        if (!File.Exists(manifestPath))
             return false;
-        foreach (XmlElement node in doc.GetElementsByTagName("meta-data"))
+        string text = File.ReadAllText(manifestPath);
+        Regex attribute = new Regex(@"(?<=\sandroid:value="")[^""]*");
+        foreach (Match tag in Regex.Matches(text, @"<meta-data\s[^>]*>"))
         {
-            if (node.GetAttribute("android:name") == name && node.HasAttribute("android:value"))
+            Match tagName = Regex.Match(tag.Value, @"\sandroid:name=""([^""]*)""");
+            if (tagName.Success && WebUtility.HtmlDecode(tagName.Groups[1].Value) == name && attribute.IsMatch(tag.Value))
             {
-                node.GetAttributeNode("android:value").Value = value;
-                doc.Save(manifestPath);
+                string newTag = attribute.Replace(tag.Value, m => SecurityElement.Escape(value), 1);
+                File.WriteAllText(manifestPath, text.Substring(0, tag.Index) + newTag + text.Substring(tag.Index + tag.Length));
                 return true;
             }
         }

@@ -120,8 +120,8 @@ namespace ApkHelper.Tests
             Assert.Equal(2, XmlHelper.GetNodeList(manifest, "meta-data").Count);
             Assert.True(XmlHelper.SetMetaData(manifest, "CHANNEL", "huawei"));
             Assert.False(XmlHelper.SetMetaData(manifest, "RES", "x"));
-            Assert.Contains("<meta-data android:name=\"CHANNEL\" android:value=\"huawei\" />", File.ReadAllText(manifest));
-            Assert.Contains("<meta-data android:name=\"RES\" android:resource=\"@xml/a\" />", File.ReadAllText(manifest));
+            // Only the value changes: the file keeps apktool's form, which the features button matches.
+            Assert.Equal(Manifest.Replace("\"google\"", "\"huawei\""), File.ReadAllText(manifest));
         }
 
         [Fact]

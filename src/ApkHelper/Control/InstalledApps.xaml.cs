@@ -232,7 +232,8 @@ namespace ApkHelper.Control
             MainWindow.mainWindow.ShowAdornerDecorator(true);
             new CommandRunner("pull " + curAppInfo.InstalledAppFilePath + " \"" + dialog.FileName + "\"").CmdFinished += (sender3, e3) =>
             {
-                _context.Post(SendOrPostCallback_Update, "export_ok");
+                string output = (string)sender3;
+                _context.Post(SendOrPostCallback_Update, output.Contains("error:") ? "导出失败：" + output : "export_ok");
             };
         }
         #endregion
@@ -399,6 +400,10 @@ namespace ApkHelper.Control
             else if (op == "export_ok")
             {
                 ApkHelper.Operate.ShowMessageBoxAsGreenInfo("该安装包已经成功保存");
+            }
+            else if (op.StartsWith("导出失败"))
+            {
+                ApkHelper.Operate.ShowMessageBoxAsGreenInfo(op);
             }
         }
 

@@ -20,10 +20,10 @@ namespace ApkHelper.Control
 
     public static class AppLauncher
     {
-        /// <summary>Opens a local file with its program, or a folder in the file manager.</summary>
+        /// <summary>Opens a local file with its program, or a folder in the file manager; throws when it can't be opened.</summary>
         public static void OpenFileOrDir(string path)
         {
-            ApkHelper.Library.CommonOpenFileMethod.OpenFile(path);
+            System.Diagnostics.Process.Start(path);
         }
     }
 

@@ -17,7 +17,6 @@ namespace ApkHelper.View
             ResizeMode = ResizeMode.NoResize;
             WindowStartupLocation = WindowStartupLocation.CenterOwner;
             if (MainWindow.mainWindow != null) Owner = MainWindow.mainWindow;
-            _address.Text = ConfigHelper.GetString("adbConnectAddress", "");
 
             Button usb = new Button { Content = "USB连接", Padding = new Thickness(8, 2, 8, 2) };
             usb.Click += (s, e) => Refresh();
@@ -43,7 +42,6 @@ namespace ApkHelper.View
             _result.Text = output;
             if (output.Contains("connected to"))
             {
-                ConfigHelper.WriteString("adbConnectAddress", address);
                 Refresh();
             }
         }

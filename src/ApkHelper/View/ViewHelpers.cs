@@ -20,16 +20,6 @@ namespace ApkHelper.View
         {
             Common.SetConfig(key, value.ToString());
         }
-
-        public static string GetString(string key, string def)
-        {
-            return Common.GetConfig(key, def);
-        }
-
-        public static void WriteString(string key, string value)
-        {
-            Common.SetConfig(key, value);
-        }
     }
 
     public static class ObjectCopyHelper

@@ -68,7 +68,9 @@ namespace ApkHelper.Windows
         private static bool IsPaid(string userName, int memberType)
         {
             NameValueCollection form = new NameValueCollection { { "UserName", userName }, { "MemberType", memberType.ToString() }, { "action", "query" } };
-            return HelperMethods.extractVal(HttpHelper.Post(Common.webRoot + "api/pay.aspx", form), "success") == "1";
+            string result = HttpHelper.Post(Common.webRoot + "api/pay.aspx", form);
+            // "" when the server can't be reached: the order stays unpaid.
+            return result != "" && HelperMethods.extractVal(result, "success") == "1";
         }
     }
 }

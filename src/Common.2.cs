@@ -628,6 +628,10 @@ public partial class Common
                         File.Delete(targetPath);
                     }
                     File.Move(backupPath, targetPath);
+                    // The old name's public.xml entry goes with it, so the retry registers the
+                    // new name. Type and name are formed as AddResIdXmlAndDotNineNwCorner forms them.
+                    FileInfo renamed = new FileInfo(renamePath);
+                    DeleteLinesContaining(string.Concat(projectDir, "res\\values\\public.xml"), string.Concat("type=\"", renamed.Directory.Name.Split('-')[0], "\" name=\"", Path.GetFileNameWithoutExtension(renamed.Name).Replace(".9", ""), "\""));
                 }
                 else if (errorType == "OriginallyDefined")
                 {

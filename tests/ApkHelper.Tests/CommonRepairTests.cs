@@ -71,13 +71,15 @@ namespace ApkHelper.Tests
         [Fact]
         public void BadImageFiles_AreRenamedOrReplaced()
         {
-            using (var p = new TempProject().Write("res/drawable/Ic_Top.png", "x").Write("res/drawable/bar.9.png", "x").Write("res/drawable/bad.png", "x"))
+            using (var p = new TempProject().Write("res/drawable/Ic_Top.png", "x").Write("res/drawable/bar.9.png", "x").Write("res/drawable/bad.png", "x")
+                .Write("res/values/public.xml", string.Format(Res, "  <public type=\"drawable\" name=\"Ic_Top\" id=\"0x7f020001\" />\n")))
             {
                 Assert.Equal(1, Build(p, "W: res/drawable/Ic_Top.png: Invalid file name: must contain only [a-z0-9_.]",
                     "W: ERROR: 9-patch image " + p.Dir + "res/drawable/bar.9.png malformed.",
                     "W: ERROR: Failure processing PNG image " + p.Dir + "res/drawable/bad.png"));
                 Assert.Equal(new[] { "bad.png", "bar.png", "ic_top.png" }, Directory.GetFiles(p.Dir + "res/drawable").Select(Path.GetFileName).OrderBy(f => f));
                 Assert.Equal("PNG", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(p.Dir + "res/drawable/bad.png"), 1, 3));
+                Assert.DoesNotContain("Ic_Top", p.Read("res/values/public.xml"));
             }
         }
 

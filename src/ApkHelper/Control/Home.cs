@@ -207,19 +207,23 @@ namespace ApkHelper.Control {
 
             Common.SetConfig("homeinfo", Common.Encode(ret));
 
-            // 刷新登录状态
-            if (ret.Contains("<Userinfo>")) {
-                string strLoginInfo = "";
-                XmlDocument xmldoc = new XmlDocument();
-                xmldoc.XmlResolver = null;
-                xmldoc.LoadXml(ret);
-                XmlElement xmlRoot = xmldoc.DocumentElement;
-                strLoginInfo = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + xmlRoot.SelectSingleNode("Userinfo").OuterXml;
-                Common.SetConfig("LoginInfo", Common.Encode(strLoginInfo + "||" + HelperMethods.getSerial()));
-                Common.setLogoinInfo(strLoginInfo);
-            }
+            try {
+                // 刷新登录状态
+                if (ret.Contains("<Userinfo>")) {
+                    string strLoginInfo = "";
+                    XmlDocument xmldoc = new XmlDocument();
+                    xmldoc.XmlResolver = null;
+                    xmldoc.LoadXml(ret);
+                    XmlElement xmlRoot = xmldoc.DocumentElement;
+                    strLoginInfo = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + xmlRoot.SelectSingleNode("Userinfo").OuterXml;
+                    Common.SetConfig("LoginInfo", Common.Encode(strLoginInfo + "||" + HelperMethods.getSerial()));
+                    Common.setLogoinInfo(strLoginInfo);
+                }
 
-            showHomeInfo();
+                showHomeInfo();
+            } catch (Exception ex) {
+                uiLog.Logger(ex);
+            }
         }
 
         private void UpdateStatus(object result) {
@@ -257,17 +261,23 @@ namespace ApkHelper.Control {
                         }
                     }
                 }
-            } catch {
-
+            } catch (Exception ex) {
+                uiLog.Logger(ex);
             }
         }
 
         public void ThreadDownloadSetupFileProc() {
             this.isDownloadFile = true;
-            WebClient client = new WebClient();
-            client.DownloadFile(this.UpdateUrl, this.installZip + ".tmp");
-            File.Move(this.installZip + ".tmp", this.installZip);
-            this.isDownloadFile = false;
+            try {
+                WebClient client = new WebClient();
+                client.DownloadFile(this.UpdateUrl, this.installZip + ".tmp");
+                File.Move(this.installZip + ".tmp", this.installZip);
+            } catch (Exception ex) {
+                uiLog.Logger(ex);
+                return;
+            } finally {
+                this.isDownloadFile = false;
+            }
             this.Dispatcher.BeginInvoke((ThreadStart)installNewVersion);
         }
 

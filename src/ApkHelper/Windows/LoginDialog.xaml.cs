@@ -83,7 +83,15 @@ namespace ApkHelper.Windows
             }
 
             XmlDocument xmlDoc = HelperMethods.createXml();
-            HelperMethods.setForm(xmlDoc, HelperMethods.trim(result));
+            try
+            {
+                HelperMethods.setForm(xmlDoc, HelperMethods.trim(result));
+            }
+            catch (XmlException)
+            {
+                _SynContext.Post(this.onLoginFinished, "login_failure");
+                return;
+            }
             string loginStatus = HelperMethods.trim(HelperMethods.extractVal(HelperMethods.outputXml(xmlDoc), "success")).Replace("\r", "").Replace("\n", "");
 
             if (loginStatus == "0")
@@ -135,13 +143,13 @@ namespace ApkHelper.Windows
             String strUserName = HelperMethods.trim(userNameTextBox.Text);             
             String strUserPwd = HelperMethods.trim(passwordBox.Password);
 
-            if (HelperMethods.strLen(strUserName) <= 3)
+            if (HelperMethods.strLen(strUserName) < 3)
             {
                 HelperMethods.ShowBubbleOnMainWindow("请输入用户名（仅限字母和数字，不少于3个字符）");
                 HelperMethods.MoveFocus(userNameTextBox);
                 return;
             }
-            if (HelperMethods.strLen(strUserPwd) <= 3)
+            if (HelperMethods.strLen(strUserPwd) < 3)
             {
                 HelperMethods.ShowBubbleOnMainWindow("请输入密码（仅限字母和数字，不少于3个字符）");
                 HelperMethods.MoveFocus(passwordBox);

@@ -83,7 +83,7 @@ namespace ApkHelper.Windows
             string Email= TrimString(EmailBox.Text).Replace(" ","");
             string Password1 = filterPassword(PasswordBox.Password);
             string Password2 = filterPassword(ConfirmPasswordBox.Password);
-            if (UserName.Length <=3 || UserName.Length > 20 || !Regex.IsMatch(UserName, "^[A-Za-z0-9]+$"))
+            if (UserName.Length < 3 || UserName.Length > 20 || !Regex.IsMatch(UserName, "^[A-Za-z0-9]+$"))
             {
                 Msg.Warning("请输入用户名（仅限字母和数字，不少于3个字符，最多20个字符）");
                 SetFocus(UserNameBox);
@@ -101,7 +101,7 @@ namespace ApkHelper.Windows
                 SetFocus(this.EmailBox);
                 return;
             }
-            if (Password1.Length <= 3)
+            if (Password1.Length < 3)
             {
                 Msg.Warning("请输入密码（仅限字母和数字，不少于3个字符）");
                 SetFocus(PasswordBox);
@@ -135,8 +135,15 @@ namespace ApkHelper.Windows
             else
             {
                 XmlDocument doc = new XmlDocument();
-                doc.LoadXml(result);
-                string value = doc.SelectSingleNode("root").SelectSingleNode("success").InnerText;
+                string value = "0";
+                try
+                {
+                    doc.LoadXml(result);
+                    value = doc.SelectSingleNode("root")?.SelectSingleNode("success")?.InnerText ?? "0";
+                }
+                catch (XmlException)
+                {
+                }
                 if (value.Equals("2"))
                 {
                     WriteLog("LoginInfo",EncryptStr(result + "||" + DiskHelper.GetDiskInfo()));

@@ -110,7 +110,15 @@ namespace ApkHelper.Windows
             }
 
             XmlDocument xmlDoc = HelperMethods.createXml();
-            HelperMethods.setForm(xmlDoc, result);
+            try
+            {
+                HelperMethods.setForm(xmlDoc, result);
+            }
+            catch (XmlException)
+            {
+                _SynContext.Post(this.onRegisteFinished, "0");
+                return;
+            }
             string loginStatus = HelperMethods.extractVal(HelperMethods.outputXml(xmlDoc), "success");
 
             if (loginStatus == "1")

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;
+using System.Windows.Threading;
 
 namespace PhotoGallery
 {
@@ -93,6 +94,10 @@ namespace PhotoGallery
         /// </summary>
         Dictionary<string, FileSystemWatcher> m_WatchedFolders = new Dictionary<string, FileSystemWatcher>();
         /// <summary>
+        /// The dispatcher of the thread that made the list; watcher events are handled on it.
+        /// </summary>
+        Dispatcher m_Dispatcher = Dispatcher.CurrentDispatcher;
+        /// <summary>
         /// Event generated when the Photo list is updated
         /// </summary>
         public event EventHandler ItemsUpdated;
@@ -120,13 +125,13 @@ namespace PhotoGallery
             if (!m_WatchedFolders.ContainsKey(item.Path))
             {
                 // Only *.jpg files are watched, and Changed events are not handled. Watcher events
-                // arrive on a worker thread, so ItemsUpdated subscribers are not called on the UI
-                // thread.
+                // arrive on a worker thread and are handed to the list's own thread, so the list,
+                // the watcher map and ItemsUpdated subscribers are only reached from that thread.
                 FileSystemWatcher watcher = new FileSystemWatcher(item.Path, "*.jpg");
                 watcher.EnableRaisingEvents = true;
-                watcher.Created += new FileSystemEventHandler(watcher_Created);
-                watcher.Deleted += new FileSystemEventHandler(watcher_Deleted);
-                watcher.Renamed += new RenamedEventHandler(watcher_Renamed);
+                watcher.Created += (sender, e) => m_Dispatcher.BeginInvoke(DispatcherPriority.Normal, new FileSystemEventHandler(watcher_Created), sender, e);
+                watcher.Deleted += (sender, e) => m_Dispatcher.BeginInvoke(DispatcherPriority.Normal, new FileSystemEventHandler(watcher_Deleted), sender, e);
+                watcher.Renamed += (sender, e) => m_Dispatcher.BeginInvoke(DispatcherPriority.Normal, new RenamedEventHandler(watcher_Renamed), sender, e);
                 m_WatchedFolders.Add(item.Path, watcher);
             }
              

@@ -209,6 +209,10 @@ namespace ApkHelper.Control
         /// </summary>
         private void fileSuperInfo_Drop(object sender, DragEventArgs e)
         {
+            // 判断：拖入的不是文件（如文字）时没有文件列表
+            if (!e.Data.GetDataPresent(DataFormats.FileDrop))
+                return;
+
             foreach (string filePath in (string[])e.Data.GetData(DataFormats.FileDrop))
             {
                 // 标志

@@ -157,7 +157,7 @@ namespace ApkHelper.Control
                 new CommandRunner("uninstall " + curAppInfo.AppActualPkgName)
                     .CmdFinished += (sender3, e3) =>
                     {
-                        _context.Post(SendOrPostCallback_Update, "uninstall_ok");
+                        _context.Post(SendOrPostCallback_Update, ((string)sender3).Contains("Success") ? "uninstall_ok" : "卸载失败：" + sender3);
                     };
 
             }
@@ -195,7 +195,7 @@ namespace ApkHelper.Control
 
             new CommandRunner("shell monkey -p " + Common.Param(curAppInfo) + " -v -v -v 1").CmdFinished += (sender3, e3) =>
             {
-                _context.Post(SendOrPostCallback_Update, "run_ok");
+                _context.Post(SendOrPostCallback_Update, ((string)sender3).Contains("Events injected") ? "run_ok" : "运行失败：" + sender3);
             };
         }
         #endregion
@@ -289,6 +289,8 @@ namespace ApkHelper.Control
             }
             else
             {
+                // 隐藏遮罩
+                MainWindow.mainWindow.ShowAdornerDecorator(false);
                 ApkHelper.Operate.ShowMessageBoxAsGreenInfo("由于权限问题，安装文件导出失败");
             }
         }
@@ -401,7 +403,7 @@ namespace ApkHelper.Control
             {
                 ApkHelper.Operate.ShowMessageBoxAsGreenInfo("该安装包已经成功保存");
             }
-            else if (op.StartsWith("导出失败"))
+            else if (op.Contains("失败："))
             {
                 ApkHelper.Operate.ShowMessageBoxAsGreenInfo(op);
             }

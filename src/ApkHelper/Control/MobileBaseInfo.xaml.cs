@@ -168,19 +168,16 @@ namespace ApkHelper.Control
            }
            try
            {
-               StreamReader reader = new StreamReader(strFileName);
-               BitmapImage bitImg = new BitmapImage();
-               bitImg.BeginInit();
-               bitImg.StreamSource = reader.BaseStream;
-               bitImg.EndInit();
-               try
+               using (StreamReader reader = new StreamReader(strFileName))
                {
-                   // Clipboard errors are ignored here; only failures while reading or decoding
-                   // the file reach the outer catch.
+                   BitmapImage bitImg = new BitmapImage();
+                   bitImg.BeginInit();
+                   bitImg.StreamSource = reader.BaseStream;
+                   bitImg.EndInit();
+                   // Clipboard errors, like failures while reading or decoding the file, reach
+                   // the catch below; the file is closed when the image has been copied.
                    Clipboard.SetImage(bitImg);
                }
-               catch
-               { }
                DialogBox.MsgBox("截屏图片已经复制到剪切板", "");
            }catch(Exception ex){
                DialogBox.MsgBox("复制到剪切板失败，原因：" + ex.Message, "");

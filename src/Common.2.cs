@@ -87,7 +87,7 @@ public partial class Common
                         {
                             // Replace acts on every "</resources>" in the text. A file without one
                             // is written back unchanged.
-                            idsXml = idsXml.Replace("</resources>", string.Concat("\r\n    <item type=\"id\" name=\"", genName, "\">false</item>\r\n</resources>"));
+                            idsXml = idsXml.Replace("</resources>", string.Concat("\r\n    <item type=\"id\" name=\"", genName, "\" />\r\n</resources>"));
                             File.WriteAllText(idsPath, idsXml);
                         }
                     }
@@ -108,9 +108,9 @@ public partial class Common
                     XmlDocument xmlDocument = new XmlDocument();
                     xmlDocument.LoadXml(publicXml);
                     XmlNodeList publicNodes = xmlDocument.DocumentElement.SelectNodes("public");
-                    // Floor for the search. Ids of the type that are at or below this value are
-                    // never used as the base.
-                    int maxId = 0x7f080000;
+                    // The highest id of the type, and the highest package and type byte in use.
+                    int maxId = 0;
+                    int maxType = 0x7f000000;
                     IEnumerator nodeEnumerator = publicNodes.GetEnumerator();
                     try
                     {
@@ -126,6 +126,7 @@ public partial class Common
                             {
                                 maxId = id;
                             }
+                            maxType = Math.Max(maxType, id & 0x7fff0000);
                         }
                     }
                     finally
@@ -136,9 +137,9 @@ public partial class Common
                         }
                     }
                     // New id is the highest id of the same type plus 10, in lowercase hex. For
-                    // example, a highest string id of 0x7f0b0012 gives 0x7f0b001c. With no entry
-                    // of that type above the floor, the result is 0x7f08000a.
-                    string newId = string.Concat("0x", string.Format("{0:X}", maxId + 10).ToLower());
+                    // example, a highest string id of 0x7f0b0012 gives 0x7f0b001c. A type with no
+                    // entry yet takes the next free type byte, entry 0000, e.g. 0x7f0c0000.
+                    string newId = string.Concat("0x", string.Format("{0:X}", maxId > 0 ? maxId + 10 : maxType + 0x10000).ToLower());
                     publicXml = publicXml.Replace("</resources>", string.Concat(new string[] { "\r\n    <public type=\"", genType, "\" name=\"", genName, "\" id=\"", newId, "\" />\r\n</resources>" }));
                     File.WriteAllText(publicPath, publicXml);
                 }
@@ -720,9 +721,8 @@ public partial class Common
                         return;
                     }
                     string content = File.ReadAllText(key);
-                    // Maps the res-auto namespace to a namespace built from the selected package
-                    // name.
-                    content = content.Replace("http://schemas.android.com/apk/res-auto", string.Concat("http://schemas.android.com/apk/", SelectApkPanel.packageName));
+                    // Maps the res-auto namespace to the selected package's namespace.
+                    content = content.Replace("http://schemas.android.com/apk/res-auto", string.Concat("http://schemas.android.com/apk/res/", SelectApkPanel.packageName));
                     File.WriteAllText(key, content);
                 }
                 else if (errorType == "IdIsNotPublic")

@@ -72,14 +72,15 @@ public partial class Common
                     appInfo.setAppName(ApkContext.getAppName(apkPath));
                     appInfo.setVersion(ApkContext.getVersionName(apkPath));
                     string iconPath = ApkContext.getIconPath(apkPath);
+                    INIHelper.SetValue(iniPath, "AppName", appInfo.getAppName());
+                    INIHelper.SetValue(iniPath, "Version", appInfo.getVersion());
                     try
                     {
                         ApkContext.getIconByPath(apkPath, iconPath, logoUrl);
-                        INIHelper.SetValue(iniPath, "AppName", appInfo.getAppName());
-                        INIHelper.SetValue(iniPath, "Version", appInfo.getVersion());
                     }
                     catch (System.Exception ex)
                     {
+                        uiLog.Logger(ex);
                     }
                 }
             }
@@ -417,7 +418,7 @@ public partial class Common
                 string nameValue = node.Attributes.GetValue("name").ToStr();
                 foreach (XmlNode pn in publicNodes)
                 {
-                    if (pn.Name == "style" && pn.Attributes.GetValue("name").ToStr() == nameValue)
+                    if (pn.Name == tagName && pn.Attributes.GetValue("name").ToStr() == nameValue)
                     {
                         isToCopy = true;
                         break;
@@ -477,11 +478,11 @@ public partial class Common
                         string[] array = arrFlag;
                         foreach (string flag in array)
                         {
-                            if (item.Attributes.GetValue("android:name") != null && item.Attributes.GetValue("android:name").ToStr().StartsWith(flag))
+                            if (item.Attributes.GetValue("android:name") != null && item.Attributes.GetValue("android:name").ToStr().StartsWith(flag) && !removedNodes.Contains(item))
                             {
                                 removedNodes.Add(item);
                             }
-                            if (item.Attributes.GetValue("name") != null && item.Attributes.GetValue("name").ToStr().StartsWith(flag))
+                            if (item.Attributes.GetValue("name") != null && item.Attributes.GetValue("name").ToStr().StartsWith(flag) && !removedNodes.Contains(item))
                             {
                                 removedNodes.Add(item);
                             }
@@ -590,7 +591,7 @@ public partial class Common
                             }
                             if (check)
                             {
-                                result.Append(code);
+                                result.Append(code).Append(i < codes.Length - 1 ? "\n" : "");
                             }
                         }
                         fileCode = result.ToString();

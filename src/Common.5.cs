@@ -192,13 +192,13 @@ public partial class Common
                     // java\com\foo gives "com.foo". It is mapped to
                     // "replaceflag_com.replaceflag_foo".
                     string pnn = pn.Replace(projDir + "java\\", "").Replace(projDir + "aidl\\", "").Replace(projDir + "kotlin\\", "").Replace("\\", ".");
-                    string pattern2 = pnn;
+                    string pattern2 = "";
                     foreach(string replag in pnn.Split('.'))
                     {
                         if (!needRepPath.ContainsKey(replag))
                             needRepPath[replag] = getNewStr(replag);
 
-                        pattern2 = pattern2.Replace(replag, needRepPath[replag] + "");
+                        pattern2 += (pattern2 == "" ? "" : ".") + needRepPath[replag];
                     }
 
                     if (!needRepResName.ContainsKey(pnn) && !pnn.Contains(replagstr))
@@ -222,11 +222,13 @@ public partial class Common
                     // below.
                     string pnn = pn.Replace(projDir + "java", "").Replace(projDir + "aidl", "").Replace(projDir + "kotlin", "").Replace("\\", ".");
 
-                    string t = pn;
+                    // Only the segments after the source root are renamed, one by one.
+                    string t = pn.Substring(0, pn.Length - pnn.Length);
                     if (!pnn.Equals(""))
                     {
                         string[] pnns = pnn.Split('.');
                         int level = 0;
+                        pn = t;
                         foreach (string replag in pnns)
                         {
                             level++;
@@ -235,12 +237,11 @@ public partial class Common
                                 if (!needRepPath.ContainsKey(replag))
                                     needRepPath[replag] = getNewStr(replag);
 
-                                t = t.Replace(replag, needRepPath[replag] + "");
+                                t += "\\" + needRepPath[replag];
                                 // The last segment is left unrenamed in the key. The key then
                                 // names where this folder will sit once its parents have been
                                 // moved.
-                                if (level < pnns.Length)
-                                    pn = pn.Replace(replag, needRepPath[replag] + "");
+                                pn += "\\" + (level < pnns.Length ? needRepPath[replag] + "" : replag);
                             }
                         }
                         // e.g. key java\replaceflag_com\foo, value

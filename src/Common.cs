@@ -140,7 +140,7 @@ public partial class Common
             hsLaunguage.Add("values-lt-rLT", "立陶宛文");
             hsLaunguage.Add("values-lv-rLV", "拉脱维亚文");
             hsLaunguage.Add("values-nb-rNO", "挪威博克马尔文");
-            hsLaunguage.Add("values-nl-BE", "荷兰文(比利时)");
+            hsLaunguage.Add("values-nl-rBE", "荷兰文（比利时）");
             hsLaunguage.Add("values-nl-rNL", "荷兰文（荷兰）");
             hsLaunguage.Add("values-pl-rPL", "波兰文");
             hsLaunguage.Add("values-pt-rBR", "葡萄牙文（巴西）");

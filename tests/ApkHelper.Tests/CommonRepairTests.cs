@@ -87,11 +87,27 @@ namespace ApkHelper.Tests
         public void MissingId_IsAddedToIdsAndGetsTheNextPublicId()
         {
             using (var p = new TempProject().Write("res/values/ids.xml", string.Format(Res, ""))
-                .Write("res/values/public.xml", string.Format(Res, "  <public type=\"id\" name=\"a\" id=\"0x7f0b0012\" />\n  <public type=\"string\" name=\"s\" id=\"0x7f0c0040\" />\n")))
+                .Write("res/values/public.xml", string.Format(Res, "  <public type=\"id\" name=\"a\" id=\"0x7f0b0012\" />\n  <public type=\"string\" name=\"s\" id=\"0x7f0c0040\" />\n  <public type=\"attr\" name=\"t\" id=\"0x7f010002\" />\n")))
             {
-                Build(p, "error: resource id/btn_ok (aka com.demo:id/btn_ok) not found.");
-                Assert.Contains("<item type=\"id\" name=\"btn_ok\">false</item>", p.Read("res/values/ids.xml"));
+                Build(p, "error: resource id/btn_ok (aka com.demo:id/btn_ok) not found.", "error: resource attr/tint (aka com.demo:attr/tint) not found.",
+                    "error: resource dimen/gap (aka com.demo:dimen/gap) not found.");
+                Assert.Contains("<item type=\"id\" name=\"btn_ok\" />", p.Read("res/values/ids.xml"));
                 Assert.Contains("<public type=\"id\" name=\"btn_ok\" id=\"0x7f0b001c\" />", p.Read("res/values/public.xml"));
+                // A type below 0x7f08 stays in its range; a type with no entry gets the next type byte.
+                Assert.Contains("<public type=\"attr\" name=\"tint\" id=\"0x7f01000c\" />", p.Read("res/values/public.xml"));
+                Assert.Contains("<public type=\"dimen\" name=\"gap\" id=\"0x7f0d0000\" />", p.Read("res/values/public.xml"));
+            }
+        }
+
+        [Fact]
+        public void AutoNamespace_BecomesThePackageNamespace()
+        {
+            using (var p = new TempProject().Write("res/layout/main.xml", "<LinearLayout xmlns:app=\"http://schemas.android.com/apk/res-auto\" />"))
+            {
+                SelectApkPanel.packageName = "com.demo.app";
+                Common.htError[p.Dir + "res/layout/main.xml"] = "NoResourceFound";
+                Build(p);
+                Assert.Contains("xmlns:app=\"http://schemas.android.com/apk/res/com.demo.app\"", p.Read("res/layout/main.xml"));
             }
         }
 

@@ -17,6 +17,7 @@ namespace ApkHelper.Tests
                 .Write("res/layout/main.xml", "<Button android:id=\"@id/ok\" />")
                 .Write("java/a/Main.java", "v.setVisibility(8);")
                 .Write("java/a/R.java", "class R {}")
+                .Write("java/a/Outer.java", "class Outer {\n// x\nstatic class AnonymousClass1 {}\n}")
                 .Write("res/raw/x.txt", ""))
             {
                 Directory.CreateDirectory(p.Dir + "res/empty");
@@ -27,6 +28,7 @@ namespace ApkHelper.Tests
                 Assert.Contains("app_name", p.Read("res/values/strings.xml"));
                 Assert.Contains("@+id/ok", p.Read("res/layout/main.xml"));
                 Assert.Contains("setVisibility(View.GONE)", p.Read("java/a/Main.java"));
+                Assert.Equal("class Outer {\n// x\nstatic class AnonymousClass1 {}\n}", p.Read("java/a/Outer.java"));
                 Assert.False(p.Exists("java/a/R.java") || p.Exists("res/empty"));
             }
         }

@@ -411,9 +411,10 @@ namespace ApkHelper.Control
                     OutPutHelper.ProcessErrorData(output, SelectApkPanel.apkSourcePath, logPanel, () => { return package(); });
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                return;
+                ex.printStackTrace();
+                MsgPanel.Error(ex.Message);
             }
         }
 
@@ -651,6 +652,7 @@ namespace ApkHelper.Control
                     foreach (FileInfo file in nwfiles)
                     {
                         int maxId = 0;
+                        int maxType = 0x7f000000;
                         // The resource type is the folder name before the first dash. For example,
                         // "drawable-xhdpi" gives "drawable". Files under "values" folders are
                         // skipped because they hold definitions, not one resource per file.
@@ -701,6 +703,7 @@ namespace ApkHelper.Control
                                         {
                                             maxId = currentId;
                                         }
+                                        maxType = Math.Max(maxType, currentId & 0x7fff0000);
                                     }
                                 }
                                 catch
@@ -713,9 +716,10 @@ namespace ApkHelper.Control
 
                                 // New IDs are the highest existing ID of the same type plus one,
                                 // written in lower-case hex. For example, if the largest drawable
-                                // entry is 0x7f020005, the new entry gets 0x7f020006. If no entry
-                                // of that type exists yet, maxId stays 0 and the result is "0x1".
-                                string newId = "0x" + (maxId + 1).ToString("X").ToLower();
+                                // entry is 0x7f020005, the new entry gets 0x7f020006. A type with
+                                // no entry yet takes the next free type byte, entry 0000, e.g.
+                                // 0x7f0c0000.
+                                string newId = "0x" + (maxId > 0 ? maxId + 1 : maxType + 0x10000).ToString("X").ToLower();
                                 // The entry is spliced in by text replacement before the closing
                                 // tag, so the file keeps its own formatting. The file is saved
                                 // after every new entry and the document is reloaded. Later files

@@ -225,7 +225,7 @@ namespace ApkHelper.Control
             ChangePackageName(bPackageName, false);
         }
 
-        private void ChangePackageName(bool bPackageName, bool mulityApp)
+        private void ChangePackageName(bool bPackageName, bool mulityApp, Action renameProviders = null)
         {
             if (!FormValidator.Validate())
                 return;
@@ -264,6 +264,7 @@ namespace ApkHelper.Control
 
             if (result == MessageBoxResult.Yes)
             {
+                renameProviders?.Invoke();
                 MainWindow.mainWindow.InstanceUIContainer(false);
 
                 DirectoryInfo apkTempDirectory = FileHelper.GetDirectoryInfo(SelectApkPanel.apkSourcePath);
@@ -360,6 +361,12 @@ namespace ApkHelper.Control
         {
             if (!FormValidator.Validate())
                 return;
+
+            if (ComboBoxMinSdk.SelectedItem == null)
+            {
+                ApkHelper.Notification.Show("请先选择最低运行的安卓版本");
+                return;
+            }
 
             if (MessageBox.Show("最低运行的安卓版本请谨慎设置，设置太低可能会导致应用不能正常运行，您确定要设置吗？", "操作提示", MessageBoxButton.YesNo) != MessageBoxResult.Yes)
             {
@@ -496,50 +503,55 @@ namespace ApkHelper.Control
             }
 
             // Two apps cannot register the same provider authority, so a copy installed beside the
-            // original must rename every authority before the package rename.
-            if (arrayList.Count > 0)
+            // original must rename every authority before the package rename. ChangePackageName runs
+            // this only once the new name passes its checks and is confirmed, so an aborted rename
+            // leaves the files as they were.
+            void RenameProviders()
             {
-                // Every file under the unpacked folder is scanned, including subfolders.
-                FileInfo[] fileInfos = apkTempDirectory.GetFiles("*.*", SearchOption.AllDirectories);
-                if (fileInfos.Length != 0)
+                if (arrayList.Count > 0)
                 {
-                    // One suffix is shared by all authorities in a run so the manifest and smali
-                    // references stay in step, e.g. "com.x.provider" becomes "com.x.providerab"
-                    // everywhere.
-                    string suffix = RandomHelper.getRandomString(2);
-                    foreach (FileInfo fileInfo in fileInfos)
+                    // Every file under the unpacked folder is scanned, including subfolders.
+                    FileInfo[] fileInfos = apkTempDirectory.GetFiles("*.*", SearchOption.AllDirectories);
+                    if (fileInfos.Length != 0)
                     {
-                        // The extension test is case-sensitive; ".SMALI" or ".XML" files are not
-                        // scanned.
-                        if (fileInfo.Extension == ".smali" || fileInfo.Extension == ".xml")
+                        // One suffix is shared by all authorities in a run so the manifest and smali
+                        // references stay in step, e.g. "com.x.provider" becomes "com.x.providerab"
+                        // everywhere.
+                        string suffix = RandomHelper.getRandomString(2);
+                        foreach (FileInfo fileInfo in fileInfos)
                         {
-                            string temp = FileHelper.getFileContent(fileInfo.FullName);
-
-                            bool needReplace = false;
-                            foreach (string oldName in arrayList)
+                            // The extension test is case-sensitive; ".SMALI" or ".XML" files are not
+                            // scanned.
+                            if (fileInfo.Extension == ".smali" || fileInfo.Extension == ".xml")
                             {
-                                // Only whole quoted strings match, so an authority that is a
-                                // prefix of a longer string is left alone.
-                                string find = "\"" + oldName + "\"";
-                                string replace = "\"" + oldName + suffix + "\"";
-                                if (temp.Contains(find))
+                                string temp = FileHelper.getFileContent(fileInfo.FullName);
+
+                                bool needReplace = false;
+                                foreach (string oldName in arrayList)
                                 {
-                                    temp = temp.Replace(find, replace);
-                                    needReplace = true;
+                                    // Only whole quoted strings match, so an authority that is a
+                                    // prefix of a longer string is left alone.
+                                    string find = "\"" + oldName + "\"";
+                                    string replace = "\"" + oldName + suffix + "\"";
+                                    if (temp.Contains(find))
+                                    {
+                                        temp = temp.Replace(find, replace);
+                                        needReplace = true;
+                                    }
                                 }
-                            }
 
-                            // Files are rewritten only when something changed.
-                            if (needReplace)
-                            {
-                                FileHelper.WriteFile(fileInfo.FullName, temp);
+                                // Files are rewritten only when something changed.
+                                if (needReplace)
+                                {
+                                    FileHelper.WriteFile(fileInfo.FullName, temp);
+                                }
                             }
                         }
                     }
                 }
             }
 
-            ChangePackageName(false, true);
+            ChangePackageName(false, true, RenameProviders);
         }
     }
 }

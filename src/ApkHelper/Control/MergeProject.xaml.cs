@@ -89,7 +89,20 @@ namespace ApkHelper.Control
                 targetPath = targetPath + "\\";
             }
             MainWindow.mainWindow.ShowCommonLog();
-            Thread thread = new Thread(new ThreadStart(ThreadPackageProc));
+            Button button = (Button)sender;
+            button.IsEnabled = false;
+            Thread thread = new Thread(new ThreadStart(() =>
+            {
+                try
+                {
+                    ThreadPackageProc();
+                }
+                catch (Exception ex)
+                {
+                    context.Send(CheckLogs, "项目整合失败：" + ex.Message);
+                }
+                context.Post(o => button.IsEnabled = true, null);
+            }));
             thread.IsBackground = true;
             thread.Start(); 
         }
@@ -214,6 +227,10 @@ namespace ApkHelper.Control
                                         while (enumerator.MoveNext())
                                         {
                                             var mergeNode = (XmlNode)enumerator.Current;
+                                            if (mergeNode.NodeType != XmlNodeType.Element)
+                                            {
+                                                continue;
+                                            }
                                             var name = mergeNode.Attributes["name"].Value;
                                             var id = mergeNode.Attributes["id"] == null ? "" : mergeNode.Attributes["id"].Value;
                                             var type = mergeNode.Attributes["type"] == null ? "" : "type=\"" + mergeNode.Attributes["type"].Value + "\" ";
@@ -229,6 +246,10 @@ namespace ApkHelper.Control
                                                     while (enumerator1.MoveNext())
                                                     {
                                                         var current = (XmlNode)enumerator1.Current;
+                                                        if (current.NodeType != XmlNodeType.Element)
+                                                        {
+                                                            continue;
+                                                        }
                                                         var typeNode = current.Attributes["type"].Value;
                                                         var nameNode = current.Attributes["name"].Value;
                                                         if (typeNode == mergeNode.Attributes["type"].Value)
@@ -257,6 +278,10 @@ namespace ApkHelper.Control
                                     }
 
                                     xmlDocTarget.Save(processFilePath); 
+                                }
+                                else if (isCoverFile)
+                                {
+                                    File.Copy(curr.FullName, processFilePath, true);
                                 }
                             }else if (isCoverFile)
                             {

@@ -416,6 +416,7 @@ namespace ApkHelper.Control
         {
             if (Common.tempDir.Equals(""))
             {
+                MainWindow.mainWindow.AppActiveStatus(true);
                 return;
             }
             if (Directory.Exists(Common.tempDir))
@@ -430,6 +431,7 @@ namespace ApkHelper.Control
             String rajFilePath = FileExecuteHelper.CopyApkToTemp(apkFilePath, Common.packageProjectDir);
             if (rajFilePath.Equals(""))
             {
+                MainWindow.mainWindow.AppActiveStatus(true);
                 return;
             }
             if (Directory.Exists(rajFilePath))

@@ -242,6 +242,7 @@ namespace ApkHelper.Control
                                                 {
                                                     //根据类型获取
                                                     int minId = 0x1; 
+                                                    int maxType = 0x7f000000;
                                                     var enumerator1 = elementTarget.SelectSingleNode("/resources").ChildNodes.GetEnumerator();
                                                     while (enumerator1.MoveNext())
                                                     {
@@ -252,6 +253,7 @@ namespace ApkHelper.Control
                                                         }
                                                         var typeNode = current.Attributes["type"].Value;
                                                         var nameNode = current.Attributes["name"].Value;
+                                                        maxType = Math.Max(maxType, Convert.ToInt32(current.Attributes["id"].Value, 16) & 0x7fff0000);
                                                         if (typeNode == mergeNode.Attributes["type"].Value)
                                                         {
                                                             var tmpValue = Convert.ToInt32(current.Attributes["id"].Value, 16);
@@ -262,7 +264,8 @@ namespace ApkHelper.Control
 
                                                     }
 
-                                                    var minNumber = "0x" + string.Format("{0:X}", minId + 1).ToUpper();
+                                                    // 目标中还没有该类型时，取下一个空闲的类型字节，条目从0000开始
+                                                    var minNumber = "0x" + string.Format("{0:X}", minId > 0x1 ? minId + 1 : maxType + 0x10000).ToUpper();
                                                     newNode.Attributes["id"].Value = minNumber;
                                                     if (!hashSmaliIds.ContainsKey(id))
                                                     {
